@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DiceEffectItem : Item
+{
+    /// <summary>
+    /// The effect group this item carries.
+    /// </summary>
+    public EffectGroup effect;
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Read through DialogueContainer.expression together with the speaking Character.
+/// </summary>
+public enum Expression
+{
+    Neutral,
+    Angry,
+    Happy,
+    Surprised
+}

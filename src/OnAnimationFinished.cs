@@ -1,0 +1,4 @@
+/// <summary>
+/// The index tells which animation finished.
+/// </summary>
+public delegate void OnAnimationFinished(int index);
