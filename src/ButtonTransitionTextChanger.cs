@@ -4,18 +4,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-[Serializable]
-public enum TextVariant
-{
-    Bold,
-    Italic,
-    Underline,
-    Strikethrough,
-    Lowercase,
-    Uppercase,
-    Smallcaps
-}
-
 /// <summary>
 /// Selectable supplies the highlight state. The text style is polled every frame instead of being
 /// set from pointer events.

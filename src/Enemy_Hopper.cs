@@ -58,7 +58,11 @@ public class Enemy_Hopper : MonoBehaviour, IEnemy
 
     public void Kill()
     {
-        
+        Instantiate(deathParticles, transform.position, deathParticles.transform.rotation);
+        onDeath?.Invoke();
+        PlayerPrefs.SetInt("Kills", PlayerPrefs.GetInt("Kills") + 1);
+        PlayerPrefs.Save();
+        Destroy(gameObject);
     }
 
     public void ActivateEnemy()

@@ -30,7 +30,7 @@ public class HurtTrigger : MonoBehaviour
 
             // Enemy-sourced hits charge the player's head at most once per cooldown; the cooldown
             // only counts down on the same throttled frames.
-            if (tookDamage && source == DamageSource.Enemy && currentChargeDelay < 0f)
+            if (tookDamage && source == DamageSource.hostile && currentChargeDelay < 0f)
             {
                 Manager.GetPlayer.currentHead.AddCharge(1);
                 // A quarter of the 0.3 delay, so 0.075 seconds measured in deltaTime of one frame

@@ -28,6 +28,10 @@ public partial class Player : MonoBehaviour, IDamageable
 	[Tooltip("Time between normal shots")]
 	public float fireRate = 0.4f;
 	public int damage = 1;
+	[Tooltip("How long teleporting to the thrown head takes")]
+	public float teleportTime = 0.5f;
+	[Tooltip("Time between teleports to the head")]
+	public float teleportRate = 1f;
 
 	[Header("Conditions")]
 	public bool canMove = true; 
@@ -282,14 +286,45 @@ public partial class Player : MonoBehaviour, IDamageable
 	private void CooldownUpdate()
 	{
 		float deltaTime = Time.deltaTime;
-		// This is computed from effectBulletCooldown, not teleportCooldown, so both end up holding
-		// the same value.
-		teleportCooldown = Mathf.Clamp(effectBulletCooldown - deltaTime, 0, int.MaxValue);
+		teleportCooldown = Mathf.Clamp(teleportCooldown - deltaTime, 0, int.MaxValue);
 		effectBulletCooldown = Mathf.Clamp(effectBulletCooldown - deltaTime, 0, int.MaxValue);
 		invulnerabiltyTimeCooldown = Mathf.Clamp(invulnerabiltyTimeCooldown - deltaTime, 0, int.MaxValue);
 	}
 
 	#region Input Functions
+	private void InputUpdate(out Vector2 moveVelocity)
+	{
+		moveVelocity = new Vector2(Input.GetAxis("Horizontal"), Input.GetAxis("Vertical"));
+		if (Gamepad.current != null)
+		{
+			moveVelocity += Gamepad.current.leftStick.ReadValue().magnitude > 0.1 ? Gamepad.current.leftStick.ReadValue().normalized : Vector2.zero;
+		}
+		lastVelocityVector = moveVelocity;
+
+		if (Input.GetButton("Fire1") && effectBulletCooldown <= 0)
+		{
+			Shoot();
+		}
+
+		if (Input.GetButtonDown("Fire2"))
+		{
+			if (headAmmoCount > 0)
+			{
+				ThrowHead();
+			}
+			else if (!currentHead.attached && teleportCooldown <= 0)
+			{
+				// The die fires its effect (when charged) where it lies, then the hero sinks and
+				// comes up at the head, which reattaches it.
+				currentHead.TriggerDice();
+				RuntimeManager.PlayOneShot(teleportEvent, transform.position);
+				canMove = false;
+				TriggerTeleport(teleportTime, currentHead.transform);
+				teleportCooldown = teleportRate;
+			}
+		}
+	}
+
 	private void AnimationUpdate(Vector2 inputVector)
 	{
 		if (inputVector.magnitude == 0)

@@ -13,15 +13,13 @@ public class Room_DoorHandler : MonoBehaviour
 
     }
 
-    /// <summary>
-    /// Marks the room complete; the loop over doors does nothing yet.
-    /// </summary>
     public void openDoors()
     {
         isRoomComplete = true;
         Room_Door[] doors = transform.parent.GetComponentsInChildren<Room_Door>();
         for (int i = 0; i < doors.Length; i++)
         {
+            doors[i].SetLocked(false);
         }
     }
 

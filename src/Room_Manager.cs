@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using FMODUnity;
 
-public delegate void OnEnemyDeath();
-
 /// <summary>
 /// Per-room controller: darkens until discovered, draws a map tile, toggles child lights by player
 /// distance, spawns one enemy group and locks doors until every member reports death.

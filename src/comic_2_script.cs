@@ -28,6 +28,7 @@ public class comic_2_script : MonoBehaviour
         // rate makes i reach 1 after lerpTime seconds; for example, 0.5 s gives a rate of 2.
         rate = 1f / lerpTime;
         manager = GetComponentInParent<comic_manager_script>();
+        m_Text = GetComponentInChildren<TextMeshProUGUI>();
 
         // The target is captured once here: 150 units left of the starting position, with z forced
         // to 0.

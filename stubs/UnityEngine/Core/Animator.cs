@@ -1,0 +1,106 @@
+// Stand-in for UnityEngine.Animator, AnimatorStateInfo and StateMachineBehaviour: named states with a clock, events and parameters, no clips.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public sealed class Animator : Behaviour
+    {
+        [Serializable]
+        internal sealed class StateEvent { public string state, method, stringArg; public float time; public int intArg; }
+        [Serializable]
+        internal sealed class StateBehaviour { public string state; public StateMachineBehaviour behaviour; }
+
+        // Host configuration (kept by Instantiate).
+        /// <summary>State entered whenever the animator becomes enabled in an active object (none: keep the current one).</summary>
+        public string defaultState;
+        readonly List<StateEvent> events = new List<StateEvent>();
+        readonly List<StateBehaviour> behaviours = new List<StateBehaviour>();
+
+        [NonSerialized] string current;
+        [NonSerialized] float stateTime, firedUpTo;
+        [NonSerialized] int entries;
+        [NonSerialized] Dictionary<string, object> parameters = new Dictionary<string, object>();
+
+        public float speed { get; set; } = 1f;
+        public AnimatorUpdateMode updateMode { get; set; }
+        public string CurrentState => current;
+
+        public void AddEvent(string state, float time, string method, int intArg = 0) =>
+            events.Add(new StateEvent { state = state, time = time, method = method, intArg = intArg });
+        public void AddEvent(string state, float time, string method, string stringArg) =>
+            events.Add(new StateEvent { state = state, time = time, method = method, stringArg = stringArg });
+        public void AddBehaviour(string state, StateMachineBehaviour behaviour) =>
+            behaviours.Add(new StateBehaviour { state = state, behaviour = behaviour });
+        public bool IsInState(string state) => current != null && Info(current).IsName(state);
+
+        /// <summary>Makes the state current and restarts it (exit/enter callbacks of StateMachineBehaviours).</summary>
+        public void Play(string stateName) => Play(stateName, -1, 0f);
+        public void Play(string stateName, int layer, float normalizedTime = 0f)
+        {
+            bool live = !gameObject.isAsset && isActiveAndEnabled;
+            if (current != null && live) Notify(current, false);
+            current = stateName.StartsWith("Base Layer.") ? stateName.Substring(11) : stateName;
+            stateTime = normalizedTime;
+            firedUpTo = normalizedTime > 0 ? normalizedTime : -1f;
+            entries++;
+            if (live) Notify(current, true);
+        }
+
+        void Notify(string state, bool enter)
+        {
+            var info = Info(state);
+            foreach (var b in behaviours.Where(b => b.state == state && b.behaviour != null).ToList())
+                Engine.Guard(() => { if (enter) b.behaviour.OnStateEnter(this, info, 0); else b.behaviour.OnStateExit(this, info, 0); return null; });
+        }
+
+        AnimatorStateInfo Info(string state) => new AnimatorStateInfo(state, stateTime);
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => Info(current ?? "");
+
+        /// <summary>Advances the state clock and sends the events it passes to the object (SendMessage).</summary>
+        internal void Advance(float dt)
+        {
+            if (current == null) return;
+            int entry = entries;
+            stateTime += dt * speed;
+            foreach (var e in events.Where(e => e.state == current && e.time > firedUpTo && e.time <= stateTime).OrderBy(e => e.time).ToList())
+            {
+                if (entries != entry || destroyed) return;
+                firedUpTo = e.time;
+                gameObject.Message(e.method, e.stringArg ?? (object)e.intArg);
+            }
+            if (entries == entry) firedUpTo = Math.Max(firedUpTo, stateTime);
+        }
+
+        internal override void EngineEnabled() { if (defaultState != null) Play(defaultState); }
+
+        public void SetBool(string name, bool value) => parameters[name] = value;
+        public void SetFloat(string name, float value) => parameters[name] = value;
+        public void SetInteger(string name, int value) => parameters[name] = value;
+        public void SetTrigger(string name) => parameters[name] = true;
+        public void ResetTrigger(string name) => parameters[name] = false;
+        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
+        public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0f;
+        public int GetInteger(string name) => parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
+    }
+
+    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+
+    public struct AnimatorStateInfo
+    {
+        readonly string m_Name;
+        internal AnimatorStateInfo(string name, float time) { m_Name = name; normalizedTime = time; }
+        /// <summary>State time over a one second clip.</summary>
+        public float normalizedTime { get; }
+        public float length => 1f;
+        public bool IsName(string name) => name == m_Name || name == "Base Layer." + m_Name;
+    }
+
+    public abstract class StateMachineBehaviour : ScriptableObject
+    {
+        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+    }
+}

@@ -1,0 +1,61 @@
+// Stand-in for the preview input system (UnityEngine.Experimental.Input): one gamepad the host plugs in and drives.
+using UnityEngine.Experimental.Input.Controls;
+
+namespace UnityEngine.Experimental.Input
+{
+    public class Gamepad
+    {
+        public static Gamepad current { get; private set; }
+
+        // Host: plug a gamepad in (kept if one is already in) or pull it out.
+        public static void Plug(bool on)
+        {
+            if (!on) current = null;
+            else if (current == null) current = new Gamepad();
+        }
+
+        internal static void ResetState() => current = null;
+
+        public StickControl leftStick { get; } = new StickControl();
+        public StickControl rightStick { get; } = new StickControl();
+        public ButtonControl buttonSouth { get; } = new ButtonControl();
+        public ButtonControl buttonEast { get; } = new ButtonControl();
+        public ButtonControl selectButton { get; } = new ButtonControl();
+        public ButtonControl startButton { get; } = new ButtonControl();
+
+        // Rumble as last set, for the host to read.
+        public float lowFrequencyMotorSpeed { get; private set; }
+        public float highFrequencyMotorSpeed { get; private set; }
+
+        public void SetMotorSpeeds(float lowFrequency, float highFrequency)
+        {
+            lowFrequencyMotorSpeed = lowFrequency;
+            highFrequencyMotorSpeed = highFrequency;
+        }
+
+        public void ResetHaptics() => SetMotorSpeeds(0, 0);
+    }
+}
+
+namespace UnityEngine.Experimental.Input.Controls
+{
+    public class StickControl
+    {
+        Vector2 value;
+
+        public Vector2 ReadValue() => value;
+
+        // Host: the stick position until changed.
+        public void SetValue(Vector2 v) => value = v;
+    }
+
+    public class ButtonControl
+    {
+        int pressedFrame = -1;
+
+        // Host: press the button in the frame that runs next.
+        public void Press() => pressedFrame = Time.frameCount + 1;
+
+        public bool wasJustPressed => pressedFrame == Time.frameCount;
+    }
+}
