@@ -8,9 +8,11 @@ public static partial class Scenes
 	static readonly Vector3 bossHeroStart = new Vector3(6, -32.75f, -1);
 	static readonly Vector3 bossRoomCenter = new Vector3(6, -20, 0);
 	static readonly Vector2 bossRoomSize = new Vector2(20, 16);
+	static GameObject bossPrefab;
 
 	static void RegisterBoss()
 	{
+		bossPrefab = BossSnake();
 		EngineHost.RegisterScene("Alex_boss_test", BuildBossScene);
 	}
 
@@ -34,7 +36,7 @@ public static partial class Scenes
 		trigger.isTrigger = true;
 		trigger.size = new Vector3(bossRoomSize.x - 2, bossRoomSize.y - 2, 4);
 		var roomEnter = enter.GetComponent<BossRoomEnter>();
-		roomEnter.boss = BossSnake(room.transform);
+		roomEnter.boss = Object.Instantiate(bossPrefab, room.transform);
 		roomEnter.noTurningBack = noTurningBack;
 		roomEnter.delay = 1;
 	}
@@ -60,9 +62,10 @@ public static partial class Scenes
 		return wall;
 	}
 
-	static GameObject BossSnake(Transform room)
+	/// <summary>The snake, spawned in the middle of the room: its head, body, die and loose segment prefabs.</summary>
+	static GameObject BossSnake()
 	{
-		GameObject go = Obj("Boss_1", room, typeof(Boss_1));
+		GameObject go = Prefab("Boss_1", typeof(Boss_1));
 		var boss = go.GetComponent<Boss_1>();
 		boss.segmentHealth = 3;
 		boss.speed = 6;
@@ -72,8 +75,12 @@ public static partial class Scenes
 		boss.segmentLerpDistance = 0.9f;
 		boss.layermask = LayerMask.GetMask("Default");
 		boss.headPrefab = BossPart("Boss_1_head", typeof(Boss_1_head), typeof(Rigidbody), typeof(Animator));
+		// Not a damageable part: the hero's bullets and die pass it. Drag lets it come to rest once it stops
+		// steering (nothing here stops a body at a wall).
 		boss.headPrefab.tag = "Untagged";
-		boss.headPrefab.GetComponent<Rigidbody>().useGravity = false;
+		Rigidbody headBody = boss.headPrefab.GetComponent<Rigidbody>();
+		headBody.useGravity = false;
+		headBody.drag = 2;
 		boss.segmentPrefab = BossPart("Boss_1_body_segment", typeof(Boss_1_body_segment_script));
 		boss.diePrefab = BossPart("Boss_1_die", typeof(Boss_1_Die));
 		boss.looseSegment = BossLooseSegment();
@@ -81,9 +88,9 @@ public static partial class Scenes
 		{
 			boss.dieSides.Add(Blank("Boss_1_die_" + i));
 		}
-		boss.spawnParticles = BossParticles("P_BossSpawn");
-		boss.headSpawnParticles = BossParticles("P_BossHeadSpawn");
-		boss.deathParticles = BossParticles("P_BossDeath");
+		boss.spawnParticles = OneShotParticles("P_BossSpawn");
+		boss.headSpawnParticles = OneShotParticles("P_BossHeadSpawn");
+		boss.deathParticles = OneShotParticles("P_BossDeath");
 		return go;
 	}
 
@@ -107,17 +114,7 @@ public static partial class Scenes
 		loose.speed = 4;
 		loose.bouncelenght = 1;
 		loose.layermask = LayerMask.GetMask("Default");
-		loose.deathParticles = BossParticles("P_BossSegmentDeath");
+		loose.deathParticles = OneShotParticles("P_BossSegmentDeath");
 		return part;
-	}
-
-	/// <summary>A burst that plays on start and removes itself after a second.</summary>
-	static GameObject BossParticles(string name)
-	{
-		GameObject particles = Prefab(name, typeof(ParticleSystem), typeof(TimedParticles));
-		var timed = particles.GetComponent<TimedParticles>();
-		timed.time = 1;
-		timed.fireOnStart = true;
-		return particles;
 	}
 }

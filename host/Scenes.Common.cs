@@ -1,6 +1,7 @@
 // The hero, the main camera and the manager with its UI, shared by the level, the tutorial and the boss
 // scene, and the Resources the hero, head, manager and UI scripts load.
 using System;
+using System.Collections.Generic;
 using FMODUnity;
 using TMPro;
 using UnityEngine;
@@ -88,7 +89,7 @@ public static partial class Scenes
 		hero.GetComponent<BoxCollider>().size = new Vector3(0.8f, 0.8f, 2);
 		Player player = hero.GetComponent<Player>();
 		player.bulletPrefab = PlayerBullet;
-		player.inventory = new System.Collections.Generic.List<Item>();
+		player.inventory = new List<Item>();
 		player.shootEvent = "event:/Player/Shoot";
 		player.teleportEvent = "event:/Player/Teleport";
 		player.headThrowEvent = "event:/Player/HeadThrow";
@@ -151,6 +152,11 @@ public static partial class Scenes
 		GameObject particles = Obj("Particles", head.transform, typeof(HeadProjectileParticles));
 		Obj("Glow", particles.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>().sprite = Blank("HeadGlow");
 		GameObject circular = Obj("Circular", particles.transform, typeof(ParticleSystem));
+		// A burst played on each shot (HeadProjectileParticles.FireParticles).
+		ParticleSystem.MainModule burst = circular.GetComponent<ParticleSystem>().main;
+		burst.duration = 0.3f;
+		burst.loop = false;
+		burst.playOnAwake = false;
 		particles.GetComponent<HeadProjectileParticles>().circulars = new[] { circular.GetComponent<ParticleSystem>() };
 		return projectile;
 	}
@@ -178,7 +184,7 @@ public static partial class Scenes
 
 		GameObject popup = Obj("ItemPopup", root, typeof(Animator), typeof(ItemPopupUI));
 		Obj("Item", popup.transform, typeof(Image));
-		Obj("Text", popup.transform, typeof(TextMeshProUGUI));
+		Obj("PopupText", popup.transform, typeof(TextMeshProUGUI));
 
 		GameObject activeItem = Obj("ActiveItem", root, typeof(ActiveItemUI));
 		Obj("Item", activeItem.transform, typeof(Image));
@@ -223,28 +229,28 @@ public static partial class Scenes
 		UiButton("Options", buttons.transform, menu.ToggleOptions);
 		UiButton("Help", buttons.transform, menu.ToggleHelp);
 		UiButton("Restart", buttons.transform, menu.Restart);
-		UiButton("Exit", buttons.transform, menu.ShowExitPrompt);
+		UiButton("ExitGame", buttons.transform, menu.ShowExitPrompt);
 		UiButton("Map", buttons.transform, menu.ToggleMap);
 		menu.Buttons = buttons.GetComponent<Animator>();
 
-		GameObject options = Obj("Options", menuRoot, typeof(Animator));
+		GameObject options = Obj("OptionsPanel", menuRoot, typeof(Animator));
 		Obj("MusicVolume", options.transform, typeof(Slider), typeof(UI_AudioSliderHandler)).GetComponent<UI_AudioSliderHandler>().isMusicSlider = true;
 		Obj("SoundVolume", options.transform, typeof(Slider), typeof(UI_AudioSliderHandler));
 		PrefsControl("ScreenShake", options.transform, typeof(Toggle), "ScreenShake");
 		PrefsControl("ScreenShakeAmount", options.transform, typeof(Slider), "ScreenShakeAmount");
 		menu.Options = options.GetComponent<Animator>();
 
-		GameObject help = Obj("Help", menuRoot, typeof(Animator));
-		Obj("Text", help.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>().text = "Move, shoot with Fire1, throw your head with Fire2";
+		GameObject help = Obj("HelpPanel", menuRoot, typeof(Animator));
+		Obj("HelpText", help.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>().text = "Move, shoot with Fire1, throw your head with Fire2";
 		menu.Help = help.GetComponent<Animator>();
 
-		GameObject exit = Obj("Exit", menuRoot, typeof(Animator));
+		GameObject exit = Obj("ExitPrompt", menuRoot, typeof(Animator));
 		Animator exitAnimator = exit.GetComponent<Animator>();
-		UiButton("Yes", exit.transform, menu.ExitToMenu);
-		UiButton("No", exit.transform, () => exitAnimator.Play("Close"));
+		UiButton("ExitYes", exit.transform, menu.ExitToMenu);
+		UiButton("ExitNo", exit.transform, () => exitAnimator.Play("Close"));
 		menu.Exit = exitAnimator;
 
-		GameObject map = Obj("Map", menuRoot, typeof(RawImage), typeof(IngameMenu_Map));
+		GameObject map = Obj("MapImage", menuRoot, typeof(RawImage), typeof(IngameMenu_Map));
 		map.transform.position = new Vector3(960, 540, 0);
 		map.GetComponent<IngameMenu_Map>().targetSprite = Blank("MapTarget");
 	}
@@ -264,7 +270,7 @@ public static partial class Scenes
 		InventoryHandler inventory = inventoryObject.GetComponent<InventoryHandler>();
 		Obj("Frame", inventoryObject.transform);
 		// InventoryHandler.Open selects the first selectable: the first item, or this button.
-		UiButton("Back", inventoryObject.transform, inventory.Close).interactable = false;
+		UiButton("InventoryBack", inventoryObject.transform, inventory.Close).interactable = false;
 
 		inventory.text = Prefab("InventoryText", typeof(TextMeshProUGUI));
 		GameObject item = Prefab("InventoryItem", typeof(MenuItem));
@@ -280,11 +286,11 @@ public static partial class Scenes
 		FadeCanvasHandler fade = fadeObject.GetComponent<FadeCanvasHandler>();
 		fade.animator = fadeObject.GetComponent<Animator>();
 		// The first text below the canvas is the one FadeCanvasHandler writes.
-		Obj("Text", fadeObject.transform, typeof(TextMeshProUGUI));
+		Obj("FadeText", fadeObject.transform, typeof(TextMeshProUGUI));
 
 		GameObject prompt = Obj("RestartPrompt", fadeObject.transform, typeof(Animator));
-		UiButton("Restart", prompt.transform, () => Manager.IngameMenu.Restart());
-		UiButton("MainMenu", prompt.transform, () => Manager.IngameMenu.ExitToMenu());
+		UiButton("PromptRestart", prompt.transform, () => Manager.IngameMenu.Restart());
+		UiButton("PromptMenu", prompt.transform, () => Manager.IngameMenu.ExitToMenu());
 		fade.restartAnimator = prompt.GetComponent<Animator>();
 
 		GameObject discord = Obj("Discord", fadeObject.transform, typeof(Animator));
