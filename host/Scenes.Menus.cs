@@ -1,4 +1,6 @@
 // The Menu, Comic and Tutorial scenes: what their editor files would hold, built in code.
+using System;
+using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -137,7 +139,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>A comic panel: its script, its picture and the caption text the manager hides as it fades the panel.</summary>
-	static GameObject ComicPanel(string name, Transform parent, System.Type script)
+	static GameObject ComicPanel(string name, Transform parent, Type script)
 	{
 		GameObject panel = Obj(name, parent, typeof(Image), script);
 		Obj("Image", panel.transform, typeof(Image));
@@ -204,7 +206,7 @@ public static partial class Scenes
 		GameObject indicator = Obj("EnemyIndicator", null, typeof(SpriteRenderer));
 		indicator.transform.position = new Vector3(-6, 0, 0);
 		Trigger("EnemyIndicatorRemoval", new Vector3(-4, 0, 0), new Vector3(2, 2, 10), typeof(EnemyIndicatorRemoval))
-			.GetComponent<EnemyIndicatorRemoval>().killList = new System.Collections.Generic.List<GameObject> { indicator };
+			.GetComponent<EnemyIndicatorRemoval>().killList = new List<GameObject> { indicator };
 
 		GameObject hint = Trigger("HintArea", new Vector3(-4, 4, 0), new Vector3(3, 3, 10), typeof(ShowOnEnterTrigger));
 		var hintText = Obj("HintText", hint.transform, typeof(TextMeshPro)).GetComponent<TextMeshPro>();
@@ -220,7 +222,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>A scene object with a trigger box of the given size.</summary>
-	static GameObject Trigger(string name, Vector3 position, Vector3 size, params System.Type[] components)
+	static GameObject Trigger(string name, Vector3 position, Vector3 size, params Type[] components)
 	{
 		GameObject go = Obj(name, null, components);
 		go.transform.position = position;
