@@ -19,16 +19,16 @@ public static partial class Scenes
 
 		foreach (string sprite in new[] { "Dark", "RoomMap", "Standard" }) Resource(sprite, Blank(sprite));
 		Resource("PP_Evil", new PostProcessProfile("PP_Evil"));
-		Resource("BossParticles", Particles("BossParticles", false));
-		Resource("P_Debris", Particles("P_Debris", true));
-		Resource("P_TackPrepare", Particles("P_TackPrepare", false));
+		Resource("BossParticles", OneShotParticles("BossParticles"));
+		Resource("P_Debris", LoopingParticles("P_Debris"));
+		Resource("P_TackPrepare", OneShotParticles("P_TackPrepare"));
 
 		Resource("UI/UIDice", Prefab("UIDice", typeof(Image)));
 		GameObject popup = Prefab("AbilityPopup", typeof(Image), typeof(Animator));
 		Obj("Text", popup.transform, typeof(TextMeshProUGUI));
 		Resource("UI/AbilityPopup", popup);
 
-		GameObject floor = Prefab("Floor", typeof(SpriteRenderer));
+		GameObject floor = Prefab("Floor");
 		var walls = new GameObject[4];
 		foreach (Direction dir in new[] { Direction.Up, Direction.Down, Direction.Left, Direction.Right })
 		{
@@ -80,8 +80,8 @@ public static partial class Scenes
 		{
 			GameObject treasure = Prefab("Treasure" + dir, typeof(Room_Manager));
 			RoomShell(treasure, dir);
-			GameObject reward = Obj("RewardDice", treasure.transform, typeof(RewardDice), typeof(SpriteRenderer), typeof(BoxCollider));
-			Trigger(reward, new Vector3(3, 3, 4));
+			GameObject reward = Obj("RewardDice", treasure.transform, typeof(RewardDice), typeof(BoxCollider));
+			MakeTrigger(reward, new Vector3(3, 3, 4));
 			Resource("TreasureRooms/Treasure" + dir, treasure);
 			Resource("PortalRooms/Portal" + dir, PortalRoom("Portal" + dir, dir));
 		}
@@ -119,7 +119,7 @@ public static partial class Scenes
 
 	static void Wall(Transform room, string name, Vector3 position, float length, bool vertical)
 	{
-		GameObject wall = Obj(name, room, typeof(BoxCollider), typeof(SpriteRenderer));
+		GameObject wall = Obj(name, room, typeof(BoxCollider));
 		wall.transform.localPosition = position;
 		wall.GetComponent<BoxCollider>().size = vertical ? new Vector3(1, length, 4) : new Vector3(length, 1, 4);
 	}
@@ -148,14 +148,13 @@ public static partial class Scenes
 	{
 		GameObject room = Prefab(name, typeof(Room_Manager));
 		RoomShell(room, door);
-		GameObject portalObject = Obj("Portal", room.transform, typeof(Portal), typeof(Animator), typeof(SpriteRenderer), typeof(BoxCollider));
-		Trigger(portalObject, new Vector3(2, 2, 4));
+		GameObject portalObject = Obj("Portal", room.transform, typeof(Portal), typeof(Animator), typeof(BoxCollider));
+		MakeTrigger(portalObject, new Vector3(2, 2, 4));
 		var portal = portalObject.GetComponent<Portal>();
 		portal.destination = Obj("Destination", portalObject.transform).transform;
 		portal.exit = Obj("Exit", portalObject.transform).transform;
 		// The exit lies toward the door, out of the portal's trigger.
 		portal.exit.localPosition = Room_Manager.DirectionToVector(door) * 3;
-		portal.LitSprite = Blank("PortalLit");
 		Obj("PostProcessVolume Cold", room.transform, typeof(PostProcessVolume)).GetComponent<PostProcessVolume>().profile = new PostProcessProfile("PP_Cold");
 		return room;
 	}
@@ -169,22 +168,14 @@ public static partial class Scenes
 		return tile;
 	}
 
-	static void Trigger(GameObject go, Vector3 size)
+	static void MakeTrigger(GameObject go, Vector3 size)
 	{
 		var box = go.GetComponent<BoxCollider>();
 		box.size = size;
 		box.isTrigger = true;
 	}
 
-	/// <summary>A one-shot (destroyed when it stops) or looping particle prefab.</summary>
-	static GameObject Particles(string name, bool loop)
-	{
-		GameObject go = Prefab(name, typeof(ParticleSystem));
-		ParticleSystem.MainModule main = go.GetComponent<ParticleSystem>().main;
-		main.loop = loop;
-		if (!loop) main.stopAction = ParticleSystemStopAction.Destroy;
-		return go;
-	}
+	static GameObject LoopingParticles(string name) => Prefab(name, typeof(ParticleSystem));
 
 	// ---- enemies ----
 
@@ -192,16 +183,19 @@ public static partial class Scenes
 
 	static void RegisterEnemies()
 	{
-		enemyBullet = Prefab("EnemyBullet", typeof(Projectile), typeof(Rigidbody), typeof(CapsuleCollider), typeof(SpriteRenderer));
+		enemyBullet = Prefab("EnemyBullet", typeof(Projectile), typeof(Rigidbody), typeof(CapsuleCollider));
 		// Tagged as the scripts expect of enemy projectiles (ExplosionEffect flags them, ApplyPoisonEffect skips them).
 		enemyBullet.tag = "Enemy";
-		enemyBullet.GetComponent<Rigidbody>().useGravity = false;
-		enemyBullet.GetComponent<CapsuleCollider>().radius = 0.2f;
-		enemyBullet.GetComponent<CapsuleCollider>().isTrigger = true;
+		// Lying along z, deep enough to meet the hero whatever height it is fired from.
+		var bulletCollider = enemyBullet.GetComponent<CapsuleCollider>();
+		bulletCollider.radius = 0.2f;
+		bulletCollider.height = 4;
+		bulletCollider.direction = 2;
+		bulletCollider.isTrigger = true;
 		enemyBullet.GetComponent<Projectile>().speed = 6;
 		enemyBullet.GetComponent<Projectile>().lifeTime = 3;
 
-		GameObject deathParticles = Particles("EnemyDeathParticles", false);
+		GameObject deathParticles = OneShotParticles("EnemyDeathParticles");
 
 		GameObject chaserObject = Enemy("Enemy_Chaser", typeof(Enemy_Chaser), 3, true);
 		var chaser = chaserObject.GetComponent<Enemy_Chaser>();
@@ -261,7 +255,7 @@ public static partial class Scenes
 		GameObject enemy = Prefab(name, script, typeof(Damageable), typeof(BoxCollider), typeof(SpriteColorAnimator));
 		enemy.tag = "Enemy";
 		enemy.GetComponent<Damageable>().maxHealth = health;
-		enemy.GetComponent<BoxCollider>().size = new Vector3(0.8f, 0.8f, 2);
+		enemy.GetComponent<BoxCollider>().size = new Vector3(0.8f, 0.8f, 4);
 		GameObject sprite = Obj("Sprite", enemy.transform, typeof(SpriteRenderer), typeof(Animator), typeof(Enemy_AnimationEventHandler));
 		GameObject shadow = Obj("DropShadow", enemy.transform, typeof(SpriteRenderer));
 		var colorAnimator = enemy.GetComponent<SpriteColorAnimator>();
@@ -270,7 +264,6 @@ public static partial class Scenes
 		if (walker)
 		{
 			var body = enemy.AddComponent<Rigidbody>();
-			body.useGravity = false;
 			body.drag = 10;
 			enemy.AddComponent<Movable>().rigidbody = body;
 			enemy.AddComponent<NavMeshAgent>();
@@ -294,7 +287,7 @@ public static partial class Scenes
 		turret.bulletPrefab = enemyBullet.GetComponent<Projectile>();
 		turret.direction = direction;
 		turret.startSprites = new System.Collections.Generic.List<Sprite> { Blank("TurretUp"), Blank("TurretLeft"), Blank("TurretRight"), Blank("TurretDown") };
-		turret.turretShootParticles = Particles("TurretShootParticles", false);
+		turret.turretShootParticles = OneShotParticles("TurretShootParticles");
 	}
 
 	// ---- dice effects and items ----
@@ -304,26 +297,26 @@ public static partial class Scenes
 	static void RegisterDiceEffects()
 	{
 		var explosion = Prefab("ExplosionEffect", typeof(ExplosionEffect)).GetComponent<ExplosionEffect>();
-		explosion.particles = Particles("ExplosionParticles", false);
+		explosion.particles = OneShotParticles("ExplosionParticles");
 		explosion.explodeColor = new Color(1, 0.5f, 0, 1);
 		explosion.triggerEvent = "event:/Dice/Explosion";
 		explosionGroup = Resource("DiceEffects/Explosion", EffectGroupPrefab("Explosion", explosion.gameObject)).GetComponent<EffectGroup>();
 
 		var poison = Prefab("ApplyPoisonEffect", typeof(ApplyPoisonEffect)).GetComponent<ApplyPoisonEffect>();
-		poison.particles = Particles("PoisonParticles", false);
+		poison.particles = OneShotParticles("PoisonParticles");
 		poison.explodeColor = Color.green;
 		Resource("DiceEffects/Poison", EffectGroupPrefab("Poison", poison.gameObject));
 
 		var expunge = Prefab("ExpungeEffect", typeof(ExpungeEffect)).GetComponent<ExpungeEffect>();
-		expunge.particles = Particles("ExpungeParticles", false);
-		expunge.chargeParticles = Particles("ExpungeChargeParticles", false);
-		expunge.enemyHitParticles = Particles("ExpungeHitParticles", false);
+		expunge.particles = OneShotParticles("ExpungeParticles");
+		expunge.chargeParticles = OneShotParticles("ExpungeChargeParticles");
+		expunge.enemyHitParticles = OneShotParticles("ExpungeHitParticles");
 		expunge.explodeColor = new Color(0.6f, 0, 1, 1);
 		Resource("DiceEffects/Expunge", EffectGroupPrefab("Expunge", expunge.gameObject));
 
 		var arc = Prefab("ArcEffect", typeof(ArcEffect)).GetComponent<ArcEffect>();
-		arc.arcPrefab = Particles("ArcParticles", true);
-		arc.arcEndPrefab = Particles("ArcEndParticles", true);
+		arc.arcPrefab = LoopingParticles("ArcParticles");
+		arc.arcEndPrefab = LoopingParticles("ArcEndParticles");
 		arc.thunderStrike = ThunderStrike("ThunderStrike", 2);
 		arc.alternateThunderStrike = ThunderStrike("BigThunderStrike", 5);
 		arc.startArc = "event:/Dice/ArcStart";
@@ -345,10 +338,11 @@ public static partial class Scenes
 	/// <summary>A strike that hurts enemies standing in it while its particles last.</summary>
 	static GameObject ThunderStrike(string name, int damage)
 	{
-		GameObject strike = Particles(name, false);
+		GameObject strike = OneShotParticles(name);
 		strike.AddComponent<BoxCollider>();
-		Trigger(strike, new Vector3(2, 2, 4));
-		strike.AddComponent<Rigidbody>().useGravity = false;
+		MakeTrigger(strike, new Vector3(2, 2, 4));
+		// A body of its own, so the trigger also meets the hopper (which has none in 3D).
+		strike.AddComponent<Rigidbody>();
 		var hurt = strike.AddComponent<HurtTrigger>();
 		hurt.damage = damage;
 		hurt.stringsToCompareTo = new[] { "Enemy" };
@@ -380,7 +374,7 @@ public static partial class Scenes
 	static GameObject ItemPrefab(string name, Type script, ItemType type, string description)
 	{
 		GameObject item = Prefab(name, script, typeof(SpriteRenderer), typeof(Animator), typeof(BoxCollider));
-		Trigger(item, new Vector3(1, 1, 4));
+		MakeTrigger(item, new Vector3(1, 1, 4));
 		item.GetComponent<Item>().itemData = new ItemData { itemName = name, sprite = Blank(name), itemType = type, description = description };
 		return item;
 	}
