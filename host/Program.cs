@@ -47,7 +47,7 @@ public class Runner
 		EngineHost.LoadScene(scene);
 	}
 
-	/// <summary>One input line: "frames [name[=value]]...", "click obj", "hover obj", "mouse x y", "gamepad on|off", "state".</summary>
+	/// <summary>One input line: "frames [name[=value]]...", "click obj", "hover obj", "mouse x y", "slide obj value" (drags a slider), "gamepad on|off", "state".</summary>
 	public void Execute(string line)
 	{
 		string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
@@ -57,6 +57,7 @@ public class Runner
 			case "click": PointerInput.Click(Find(words[1])); return;
 			case "hover": PointerInput.Hover(words.Length > 1 ? Find(words[1]) : null); return;
 			case "mouse": Input.SetMousePosition(new Vector3(float.Parse(words[1]), float.Parse(words[2]), 0)); return;
+			case "slide": Find(words[1]).GetComponent<UnityEngine.UI.Slider>().value = float.Parse(words[2]); return;
 			case "gamepad": Gamepad.Plug(words[1] == "on"); return;
 			case "state": Console.WriteLine(State()); return;
 		}
@@ -94,7 +95,8 @@ public class Runner
 	{
 		Player player = UnityEngine.Object.FindObjectOfType<Player>();
 		string hero = player ? $"player {player.transform.position.x:0.##},{player.transform.position.y:0.##} health {player.Health}" : "no player";
-		int rooms = UnityEngine.Object.FindObjectsOfType<Room_Manager>().Length;
+		// Generated rooms that are far from the hero are inactive, so the level's own list is counted.
+		int rooms = WorldGenManager.instance && WorldGenManager.SpawnedRooms != null ? WorldGenManager.SpawnedRooms.Distinct().Count() : UnityEngine.Object.FindObjectsOfType<Room_Manager>().Length;
 		int enemies = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Count(b => b is IEnemy);
 		return $"state: scene {SceneManager.GetActiveScene().name}, {hero}, rooms {rooms}, enemies {enemies}, kills {PlayerPrefs.GetInt("Kills")}, timeScale {Time.timeScale:0.##}";
 	}
