@@ -86,6 +86,8 @@ public static partial class Scenes
 		Rigidbody body = hero.GetComponent<Rigidbody>();
 		body.useGravity = false;
 		body.drag = 10;
+		// Knockback from enemies standing at z 0 would push him off his plane (z is height).
+		body.constraints = RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation;
 		hero.GetComponent<BoxCollider>().size = new Vector3(0.8f, 0.8f, 2);
 		Player player = hero.GetComponent<Player>();
 		player.bulletPrefab = PlayerBullet;
@@ -104,6 +106,12 @@ public static partial class Scenes
 		minimap.GetComponent<Camera>().orthographicSize = 25;
 
 		player.currentHead = BuildHead(hero.transform);
+
+		// The knife ultimate: a particle system whose hits damage enemies (nothing in the scripts plays it).
+		GameObject knives = Obj("KnifeUltimate", hero.transform, typeof(ParticleSystem), typeof(KnifeUltimate));
+		ParticleSystem.MainModule knifeMain = knives.GetComponent<ParticleSystem>().main;
+		knifeMain.playOnAwake = false;
+		knifeMain.loop = false;
 	}
 
 	static HeadProjectile BuildHead(Transform hero)
@@ -238,6 +246,8 @@ public static partial class Scenes
 		Obj("SoundVolume", options.transform, typeof(Slider), typeof(UI_AudioSliderHandler));
 		PrefsControl("ScreenShake", options.transform, typeof(Toggle), "ScreenShake");
 		PrefsControl("ScreenShakeAmount", options.transform, typeof(Slider), "ScreenShakeAmount");
+		// Full shake until a value is saved, as the camera reads it.
+		options.transform.Find("ScreenShakeAmount").GetComponent<Slider>().value = 1;
 		menu.Options = options.GetComponent<Animator>();
 
 		GameObject help = Obj("HelpPanel", menuRoot, typeof(Animator));

@@ -46,6 +46,7 @@ public static partial class Scenes
 		RegisterDiceEffects();
 		RegisterItems();
 		RegisterRooms();
+		RegisterParts();
 	}
 
 	/// <summary>The hero, camera and UI, the world generator, and the start room it grows the level from.</summary>
@@ -59,6 +60,7 @@ public static partial class Scenes
 		GameObject start = Obj("StartRoom", null, typeof(Room_Manager));
 		RoomShell(start, Direction.Up, Direction.Down, Direction.Left, Direction.Right);
 		start.GetComponent<Room_Manager>().spawnEnemies = false;
+		StartRoomParts(start.transform);
 	}
 
 	// ---- rooms ----

@@ -26,6 +26,7 @@ public class CameraController : MonoBehaviour
     private float lookZoom;
 
     private bool screenShake = true;
+    private float shakeScale = 1;
     private float shakeAmount;
     private float shakeTime;
 
@@ -95,13 +96,14 @@ public class CameraController : MonoBehaviour
     }
 
     /// <summary>
-    /// Shakes by up to amount for time seconds, unless screen shake is off in the options.
+    /// Shakes by up to amount (scaled by the options' shake amount) for time seconds, unless screen
+    /// shake is off in the options.
     /// </summary>
     public void SetScreenShake(float amount, float time)
     {
         if (screenShake)
         {
-            shakeAmount = amount;
+            shakeAmount = amount * shakeScale;
             shakeTime = time;
         }
     }
@@ -128,5 +130,6 @@ public class CameraController : MonoBehaviour
             PlayerPrefs.Save();
         }
         screenShake = PlayerPrefs.GetInt("ScreenShake") != 0;
+        shakeScale = PlayerPrefs.GetFloat("ScreenShakeAmount", 1);
     }
 }

@@ -88,6 +88,7 @@ public class DieRollAnimator : MonoBehaviour
         else
         {
             random = specificOutcome;
+            lastResult = random;
             renderer.sprite = sprites[random];
         }
 

@@ -44,7 +44,7 @@ public class Portal : MonoBehaviour {
 			for (int i = 0; i < 50; i++)
 			{
 				int randomRoomIndex = Random.Range(0, WorldGenManager.PortalRooms.Count);
-				Portal connectPortal = WorldGenManager.PortalRooms[randomRoomIndex].GetComponentInChildren<Portal>();
+				Portal connectPortal = WorldGenManager.PortalRooms[randomRoomIndex].GetComponentInChildren<Portal>(true);
 				if (!connectPortal.isConnected && connectPortal != this)
 				{
 					connectedPortal = connectPortal;
@@ -64,7 +64,7 @@ public class Portal : MonoBehaviour {
 			if (!roomSet)
 			{
 				int randomRoomIndex = Random.Range(0, WorldGenManager.PortalRooms.Count);
-				Portal connectPortal = WorldGenManager.PortalRooms[randomRoomIndex].GetComponentInChildren<Portal>();
+				Portal connectPortal = WorldGenManager.PortalRooms[randomRoomIndex].GetComponentInChildren<Portal>(true);
 				WorldGenManager.PortalRooms[randomRoomIndex].SetActive(true);
 				connectedPortal = connectPortal;
 				isConnected = true;

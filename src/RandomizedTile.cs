@@ -27,7 +27,7 @@ public class RandomizedTile : Tile
                 spriteSet = true;
                 break;
             }
-            total += sprites[i].probability;
+            total += sprites[i].probability * multiplier;
         }
         // If no range caught the roll, the first sprite is used.
         if (!spriteSet)

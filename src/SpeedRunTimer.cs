@@ -31,7 +31,6 @@ public class SpeedRunTimer : MonoBehaviour
         if (running)
         {
             elapsedTime += Time.deltaTime;
-            elapsedTime = (float)Math.Round(elapsedTime, 2);
 
             TimeSpan t = TimeSpan.FromSeconds(elapsedTime);
 

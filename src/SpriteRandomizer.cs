@@ -33,7 +33,7 @@ public class SpriteRandomizer : MonoBehaviour
                     spriteSet = true;
                     break;
                 }
-                total += spriteContainers[i].probability;
+                total += spriteContainers[i].probability * multiplier;
             }
             // If no range caught the roll, the first container is used.
             if (!spriteSet)

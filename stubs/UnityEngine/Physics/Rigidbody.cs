@@ -5,6 +5,8 @@ namespace UnityEngine
 {
     public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
     public enum ForceMode2D { Force = 0, Impulse = 1 }
+    [Flags]
+    public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
 
     public class Rigidbody : Component
     {
@@ -13,6 +15,8 @@ namespace UnityEngine
         public float angularDrag = 0.05f;
         public bool useGravity = true;
         public bool isKinematic;
+        /// <summary>Frozen position axes: the body's velocity never moves it along them.</summary>
+        public RigidbodyConstraints constraints;
 
         [NonSerialized] Vector3 m_Velocity;
         [NonSerialized] Vector3 m_Acceleration; // Force and Acceleration modes, applied over the next step
@@ -55,6 +59,9 @@ namespace UnityEngine
             m_Acceleration = Vector3.zero;
             if (useGravity) m_Velocity += Physics.gravity * dt;
             m_Velocity *= Mathf.Max(0f, 1f - drag * dt);
+            if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) m_Velocity.x = 0;
+            if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) m_Velocity.y = 0;
+            if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) m_Velocity.z = 0;
             if (m_Velocity != Vector3.zero) transform.position += m_Velocity * dt;
         }
     }

@@ -1,0 +1,210 @@
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Jobs 9 to 12 in LevelTest: items, the pause menu, the inventory and the map.</summary>
+public class ItemMenuTests
+{
+	// The level is built (and the hero freed) by frame 482 with seed 1; a touch of input wakes him (0.5 s).
+	static Runner Level()
+	{
+		Runner run = Play.Scene("LevelTest");
+		run.Run("490", "1 Horizontal=-1", "30");
+		return run;
+	}
+
+	/// <summary>An item from Resources Items/ lying on the hero's row, x units from the start.</summary>
+	static GameObject Drop(string item, float x)
+	{
+		return UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Items/" + item), new Vector3(x, 0, -1), Quaternion.identity);
+	}
+
+	static T Find<T>(string path) where T : Component => Runner.Find(path).GetComponent<T>();
+
+	[Fact]
+	public void WalkingOverItemsPicksThemUp()
+	{
+		Runner run = Level();
+		Player player = Manager.GetPlayer;
+		Drop("Coffee", -2);
+		Drop("AutoCup", -4);
+		Drop("FireRune", -6);
+		run.Execute("45 Horizontal=-1");
+
+		// Coffee: speed 2 and fire rate 1 as the hero's stats.
+		Assert.Equal(10.5f, player.speed);
+		Assert.Equal(0.35f, player.fireRate, 3);
+		Assert.Equal(new[] { "Coffee(Clone)", "AutoCup(Clone)", "FireRune(Clone)" }, player.inventory.Select(i => i.name));
+		Assert.Equal(3, Runner.Find("Manager/Inventory/Frame").GetComponentsInChildren<MenuItem>(true).Length);
+		Assert.Contains("FireRune", Find<TextMeshProUGUI>("Manager/ItemPopup/PopupText").text);
+		// AutoCup: the active-item slot shows it.
+		Assert.Equal("AutoCup", Find<Image>("Manager/ActiveItem/Item").sprite.name);
+		// FireRune: the dice menu is open and the hero held until a side is chosen.
+		Assert.False(player.canMove);
+		run.Execute("click Side2");
+		Assert.Same(Resources.Load<GameObject>("DiceEffects/Explosion").GetComponent<EffectGroup>(), player.currentHead.dieEffects[2]);
+		Assert.Null(GameObject.Find("DiceSelect"));
+		Assert.True(player.canMove);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void ActiveItemWaitsOutItsCooldown()
+	{
+		Runner run = Level();
+		HeadProjectile head = Manager.GetPlayer.currentHead;
+		Drop("AutoCup", -2);
+		run.Execute("15 Horizontal=-1");
+		Slider cooldown = Find<Slider>("Manager/ActiveItem/Cooldown");
+		int side = head.currentSide;
+		run.Run("1 Power", "59");
+		Assert.NotEqual(side, side = head.currentSide);
+		Assert.InRange(cooldown.value, 0.6f, 0.7f);
+
+		// A second use within the 3 s cooldown does nothing; once it has run out, Power rerolls again.
+		run.Run("1 Power", "59");
+		Assert.Equal(side, head.currentSide);
+		run.Execute("70");
+		Assert.Equal(0, cooldown.value);
+		run.Run("1 Power", "59");
+		Assert.NotEqual(side, head.currentSide);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void EscapeOpensThePauseMenuWithItsPanels()
+	{
+		Runner run = Level();
+		Player player = Manager.GetPlayer;
+		IngameMenu menu = Manager.IngameMenu;
+		run.Run("1 Escape", "5");
+		Assert.Equal(0, Time.timeScale);
+		Assert.True(player.inMenu);
+		Assert.True(Find<Button>("Manager/IngameMenu/Buttons/Restart").interactable);
+
+		run.Run("click Options", "5");
+		Assert.True(menu.optionsOpen);
+		run.Run("slide MusicVolume 0.3", "slide SoundVolume 0.6", "click ScreenShake", "5");
+		Assert.Equal(0.3f, PlayerPrefs.GetFloat("MusicVolume"));
+		Assert.Equal(0.6f, PlayerPrefs.GetFloat("AudioVolume"));
+		FMODUnity.RuntimeManager.GetBus("bus:/Music").getVolume(out float music, out _);
+		Assert.Equal(0.3f, music);
+		FMODUnity.RuntimeManager.GetBus("bus:/Sound").getVolume(out float sound, out _);
+		Assert.Equal(0.6f, sound);
+		// The camera takes the prefs at once: no shake once unticked, nor with the amount at zero.
+		Assert.Equal(0, PlayerPrefs.GetInt("ScreenShake"));
+		Vector3 camera = Manager.GetCamera.transform.position;
+		Manager.GetCamera.SetScreenShake(1, 1);
+		run.Execute("5");
+		Assert.Equal(camera, Manager.GetCamera.transform.position);
+		run.Run("click ScreenShake", "slide ScreenShakeAmount 0");
+		Assert.Equal(0f, PlayerPrefs.GetFloat("ScreenShakeAmount", 1));
+		Manager.GetCamera.SetScreenShake(1, 1);
+		run.Execute("5");
+		Assert.Equal(camera, Manager.GetCamera.transform.position);
+		run.Execute("click ScreenShake");
+
+		run.Run("click Help", "5");
+		Assert.False(menu.optionsOpen);
+		Assert.True(menu.Help.GetCurrentAnimatorStateInfo(0).IsName("Open"));
+		run.Run("click ExitGame", "5");
+		Assert.True(menu.Exit.GetCurrentAnimatorStateInfo(0).IsName("Open"));
+		run.Run("click ExitNo", "1 Escape", "5");
+		Assert.Equal(1, Time.timeScale);
+		Assert.False(player.inMenu);
+		Assert.False(Find<Button>("Manager/IngameMenu/Buttons/Restart").interactable);
+
+		// Restart reloads the level, whose own pause menu leads out to the main menu.
+		run.Run("1 Escape", "click Restart", "1");
+		Assert.Equal("LevelTest", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		Assert.True(player == null);
+		Assert.Equal(1, Time.timeScale);
+		run.Run("2", "1 Escape", "click ExitGame", "click ExitYes", "1");
+		Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		Assert.Empty(EngineHost.Errors);
+
+		// A new run starts with the saved volumes and screen shake.
+		run = new Runner("LevelTest");
+		run.Execute("2");
+		Assert.Equal(0.3f, Find<Slider>("Manager/IngameMenu/OptionsPanel/MusicVolume").value);
+		Assert.Equal(0.6f, Find<Slider>("Manager/IngameMenu/OptionsPanel/SoundVolume").value);
+		Assert.False(Find<Toggle>("Manager/IngameMenu/OptionsPanel/ScreenShake").isOn);
+	}
+
+	[Fact]
+	public void InventoryListsItemsAndShowsTheHoveredOne()
+	{
+		Runner run = Level();
+		Drop("Coffee", -2);
+		Drop("AutoCup", -4);
+		run.Run("30 Horizontal=-1", "1 I", "1");
+		Assert.True(Manager.Inventory.open);
+		Assert.Equal(0, Time.timeScale);
+		MenuItem[] items = Runner.Find("Manager/Inventory/Frame").GetComponentsInChildren<MenuItem>();
+		Assert.Equal(2, items.Length);
+		// Both entries are named InventoryItem(Clone), so the pointer is put on the second one by reference.
+		UnityEngine.EventSystems.PointerInput.Hover(items[1].gameObject);
+		run.Execute("30");
+		TextMeshProUGUI text = Runner.Find("Manager/Inventory/Frame").GetComponentInChildren<TextMeshProUGUI>();
+		Assert.Equal("<b>AutoCup</b>\nPower: reroll your head.", text.text);
+		Assert.True(text.color.a > 0.9f);
+		run.Run("1 I", "1");
+		Assert.False(Manager.Inventory.open);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	// From the start room, through its right door and the tunnel, into the room beyond (TeeLeft, x 12..30, y -3..11).
+	static void EnterRightRoom(Runner run) => run.Run("60 Horizontal=1", "24 Vertical=1", "30 Horizontal=1");
+
+	// Map pixels for a world point: the map spans 40 world units per camera unit around the hero, y squeezed by 1.5.
+	static string MouseOnMap(Vector2 world)
+	{
+		Camera camera = Camera.main;
+		Vector2 offset = (world - (Vector2)Manager.GetPlayer.transform.position) / 40;
+		offset.y /= 1.5f;
+		float pixelsPerUnit = Screen.height / (camera.orthographicSize * 2);
+		return $"mouse {960 + offset.x * pixelsPerUnit} {540 + offset.y * pixelsPerUnit}";
+	}
+
+	[Fact]
+	public void MapTeleportsToADiscoveredRoom()
+	{
+		Runner run = Level();
+		EnterRightRoom(run);
+		Room_Manager room = WorldGenManager.GetRoomAtPosition(Manager.GetPlayer.transform.position);
+		Room_Manager start = WorldGenManager.GetRoomAtPosition(Vector2.zero);
+		foreach (Damageable enemy in room.GetComponentsInChildren<Damageable>()) enemy.DealDamage(100, null, DamageType.Special);
+		run.Execute("5");
+		Assert.True(Manager.AllowTeleport);
+
+		run.Run("1 Tab", "hover MapImage", MouseOnMap(Vector2.zero), "5");
+		Assert.Equal(0, Time.timeScale);
+		Assert.True(start.hoveringMap);
+		Assert.False(room.hoveringMap);
+		run.Run("click MapImage", "60");
+		Assert.Equal(1, Time.timeScale);
+		Assert.Equal(new Vector3(0, 0.25f, -1), Manager.GetPlayer.transform.position);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void MapTeleportIsBlockedByAFightAndUndiscoveredRooms()
+	{
+		Runner run = Level();
+		EnterRightRoom(run);
+		Vector3 hero = Manager.GetPlayer.transform.position;
+		Assert.False(Manager.AllowTeleport);
+		run.Run("1 Tab", "hover MapImage", MouseOnMap(Vector2.zero), "click MapImage", "60");
+		Assert.Equal(0, Time.timeScale);
+		Assert.Equal(hero, Manager.GetPlayer.transform.position);
+
+		// Allowed again, a room never entered still is no destination.
+		Manager.AllowTeleport = true;
+		Assert.False(WorldGenManager.GetRoomAtPosition(new Vector2(-22, 7)).isRoomDiscovered);
+		run.Run(MouseOnMap(new Vector2(-22, 7)), "click MapImage", "60");
+		Assert.Equal(hero, Manager.GetPlayer.transform.position);
+		Assert.Empty(EngineHost.Errors);
+	}
+}
