@@ -13,6 +13,9 @@ public class Room_DoorHandler : MonoBehaviour
 
     }
 
+    /// <summary>
+    /// Marks the room complete and unlocks its doors.
+    /// </summary>
     public void openDoors()
     {
         isRoomComplete = true;

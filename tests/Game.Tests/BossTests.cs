@@ -1,8 +1,5 @@
-using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
-using FMOD.Studio;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -25,16 +22,12 @@ public class BossTests
 	[Fact]
 	public void Fight_SpawnsMovesTakesHitsAndEnds()
 	{
-		TextWriter stdout = Console.Out;
-		var log = new StringWriter();
-		Console.SetOut(log);
+		using var log = new Play.Log();
 		Runner run = EnterRoom("1");
 		PlayerPrefs.SetInt("Kills", 3);
 		PlayerPrefs.SetInt("Deaths", 1);
 		Assert.True(Runner.Find("BossRoom").transform.Find("NoTurningBack").gameObject.activeSelf);
-		var music = (EventInstance)typeof(CameraController).GetField("musicInstance", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Manager.GetCamera);
-		music.getParameterValue("Boss", out float bossParam);
-		Assert.Equal(2, bossParam);
+		Assert.Equal(2, Play.Music("Boss"));
 
 		run.Run("200");
 		Boss_1 boss = UnityEngine.Object.FindObjectOfType<Boss_1>();
@@ -71,13 +64,12 @@ public class BossTests
 		run.Run("360");
 
 		Assert.True(boss == null);
-		TextMeshProUGUI fadeText = Runner.Find("FadeText").GetComponent<TextMeshProUGUI>();
+		TextMeshProUGUI fadeText = Play.Get<TextMeshProUGUI>("FadeText");
 		Assert.True(fadeText.enabled);
 		Assert.Contains("You killed <b>3</b> enemies", fadeText.text);
-		Console.SetOut(stdout);
 		Assert.Matches(@"\[Analytics\] boss_defeated deaths=1 kills=3 playtime=\d+", log.ToString());
 		Assert.True(UnityEngine.Object.FindObjectOfType<SpeedRunTimer>().active);
-		Assert.True(Runner.Find("RestartPrompt").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Open"));
+		Assert.True(Play.Get<Animator>("RestartPrompt").GetCurrentAnimatorStateInfo(0).IsName("Open"));
 		Assert.Empty(EngineHost.Errors);
 	}
 

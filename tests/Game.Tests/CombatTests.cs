@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -11,10 +10,9 @@ using Object = UnityEngine.Object;
 /// <summary>Moving, shooting, the head die, enemies, damage and death (jobs 2, 3, 4, 5, 7 and 8).</summary>
 public class CombatTests : IDisposable
 {
-	readonly TextWriter console = Console.Out;
-	readonly StringWriter log = new StringWriter();
+	Play.Log log;
 
-	public void Dispose() => Console.SetOut(console);
+	public void Dispose() => log?.Dispose();
 
 	/// <summary>
 	/// LevelTest grown from seed 34, the hero awake with his head. Next to the start room lies a room with all four
@@ -25,12 +23,9 @@ public class CombatTests : IDisposable
 	{
 		Runner run = Play.Scene("LevelTest", 34);
 		Manager.GetPlayer.maxHealth = maxHealth;
-		Console.SetOut(log);
-		for (int i = 0; i < 100 && !Manager.SpeedRunTimer.running; i++) run.Run("10");
-		Assert.True(Manager.SpeedRunTimer.running);
-		run.Run("5 Horizontal=1", "40", "20 Horizontal=1", "20 Horizontal=-1");
-		room = WorldGenManager.SpawnedRooms.Select(r => r.GetComponent<Room_Manager>())
-			.First(m => m.roomDepth == 1 && m.GetComponentsInChildren<IEnemy>(true).Select(e => e.GetType()).Distinct().Count() == 4);
+		log = new Play.Log();
+		Play.Generated(run, "5 Horizontal=1", "40", "20 Horizontal=1", "20 Horizontal=-1");
+		room = Play.Rooms.First(m => m.roomDepth == 1 && m.GetComponentsInChildren<IEnemy>(true).Select(e => e.GetType()).Distinct().Count() == 4);
 		turretRoom = room.adjacentRooms.Select(r => r.GetComponent<Room_Manager>())
 			.First(m => m && m.roomDepth == 2 && m.GetComponentInChildren<Enemy_Turret>(true));
 		return run;
@@ -40,17 +35,8 @@ public class CombatTests : IDisposable
 	static void EnterRoom(Runner run, Room_Manager room)
 	{
 		Room_Door door = room.GetComponentsInChildren<Room_Door>().First(d => d.doorAttached);
-		WalkTo(run, door.transform.position - Room_Manager.DirectionToVector(door.doorDirection) * 3);
-		WalkTo(run, room.transform.position);
-	}
-
-	static void WalkTo(Runner run, Vector3 target)
-	{
-		Transform hero = Manager.GetPlayer.transform;
-		float dx = target.x - hero.position.x;
-		run.Run($"{Mathf.RoundToInt(Mathf.Abs(dx) * 6)} Horizontal={Mathf.Sign(dx)}");
-		float dy = target.y - hero.position.y;
-		run.Run($"{Mathf.RoundToInt(Mathf.Abs(dy) * 6)} Vertical={Mathf.Sign(dy)}");
+		Play.WalkTo(run, door.transform.position - Room_Manager.DirectionToVector(door.doorDirection) * 3);
+		Play.WalkTo(run, room.transform.position);
 	}
 
 	static MonoBehaviour NearestEnemy(Room_Manager room) => room.GetComponentsInChildren<MonoBehaviour>()
@@ -362,14 +348,14 @@ public class CombatTests : IDisposable
 		head.TriggerDice();
 		run.Run("40");
 		Assert.Equal(face, head.currentSide);
-		Assert.Empty(Object.FindObjectsOfType<ParticleSystem>().Where(p => p.name == "P_DicePush(Clone)"));
+		Assert.DoesNotContain(Object.FindObjectsOfType<ParticleSystem>(), p => p.name == "P_DicePush(Clone)");
 
 		// Charged, the plain die pushes and rerolls; the charge starts over.
 		head.AddCharge(1);
 		Assert.True(head.IsCharged);
 		head.TriggerDice();
 		Assert.False(head.IsCharged);
-		Assert.Single(Object.FindObjectsOfType<ParticleSystem>().Where(p => p.name == "P_DicePush(Clone)"));
+		Assert.Single(Object.FindObjectsOfType<ParticleSystem>(), p => p.name == "P_DicePush(Clone)");
 		run.Run("60");
 		Assert.NotEqual(face, head.currentSide);
 		Assert.True(bar.value < 0.1f);

@@ -7,21 +7,14 @@ using Xunit;
 /// <summary>Jobs 9 to 12 in LevelTest: items, the pause menu, the inventory and the map.</summary>
 public class ItemMenuTests
 {
-	// The level is built (and the hero freed) by frame 482 with seed 1; a touch of input wakes him (0.5 s).
-	static Runner Level()
-	{
-		Runner run = Play.Scene("LevelTest");
-		run.Run("490", "1 Horizontal=-1", "30");
-		return run;
-	}
+	// Once the level is built, a touch of input wakes the hero (0.5 s).
+	static Runner Level() => Play.Generated(Play.Scene("LevelTest"), "1 Horizontal=-1", "30");
 
 	/// <summary>An item from Resources Items/ lying on the hero's row, x units from the start.</summary>
 	static GameObject Drop(string item, float x)
 	{
 		return UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Items/" + item), new Vector3(x, 0, -1), Quaternion.identity);
 	}
-
-	static T Find<T>(string path) where T : Component => Runner.Find(path).GetComponent<T>();
 
 	[Fact]
 	public void WalkingOverItemsPicksThemUp()
@@ -38,9 +31,9 @@ public class ItemMenuTests
 		Assert.Equal(0.35f, player.fireRate, 3);
 		Assert.Equal(new[] { "Coffee(Clone)", "AutoCup(Clone)", "FireRune(Clone)" }, player.inventory.Select(i => i.name));
 		Assert.Equal(3, Runner.Find("Manager/Inventory/Frame").GetComponentsInChildren<MenuItem>(true).Length);
-		Assert.Contains("FireRune", Find<TextMeshProUGUI>("Manager/ItemPopup/PopupText").text);
+		Assert.Contains("FireRune", Play.Get<TextMeshProUGUI>("Manager/ItemPopup/PopupText").text);
 		// AutoCup: the active-item slot shows it.
-		Assert.Equal("AutoCup", Find<Image>("Manager/ActiveItem/Item").sprite.name);
+		Assert.Equal("AutoCup", Play.Get<Image>("Manager/ActiveItem/Item").sprite.name);
 		// FireRune: the dice menu is open and the hero held until a side is chosen.
 		Assert.False(player.canMove);
 		run.Execute("click Side2");
@@ -57,7 +50,7 @@ public class ItemMenuTests
 		HeadProjectile head = Manager.GetPlayer.currentHead;
 		Drop("AutoCup", -2);
 		run.Execute("15 Horizontal=-1");
-		Slider cooldown = Find<Slider>("Manager/ActiveItem/Cooldown");
+		Slider cooldown = Play.Get<Slider>("Manager/ActiveItem/Cooldown");
 		int side = head.currentSide;
 		run.Run("1 Power", "59");
 		Assert.NotEqual(side, side = head.currentSide);
@@ -82,7 +75,7 @@ public class ItemMenuTests
 		run.Run("1 Escape", "5");
 		Assert.Equal(0, Time.timeScale);
 		Assert.True(player.inMenu);
-		Assert.True(Find<Button>("Manager/IngameMenu/Buttons/Restart").interactable);
+		Assert.True(Play.Get<Button>("Manager/IngameMenu/Buttons/Restart").interactable);
 
 		run.Run("click Options", "5");
 		Assert.True(menu.optionsOpen);
@@ -114,7 +107,7 @@ public class ItemMenuTests
 		run.Run("click ExitNo", "1 Escape", "5");
 		Assert.Equal(1, Time.timeScale);
 		Assert.False(player.inMenu);
-		Assert.False(Find<Button>("Manager/IngameMenu/Buttons/Restart").interactable);
+		Assert.False(Play.Get<Button>("Manager/IngameMenu/Buttons/Restart").interactable);
 
 		// Restart reloads the level, whose own pause menu leads out to the main menu.
 		run.Run("1 Escape", "click Restart", "1");
@@ -128,9 +121,9 @@ public class ItemMenuTests
 		// A new run starts with the saved volumes and screen shake.
 		run = new Runner("LevelTest");
 		run.Execute("2");
-		Assert.Equal(0.3f, Find<Slider>("Manager/IngameMenu/OptionsPanel/MusicVolume").value);
-		Assert.Equal(0.6f, Find<Slider>("Manager/IngameMenu/OptionsPanel/SoundVolume").value);
-		Assert.False(Find<Toggle>("Manager/IngameMenu/OptionsPanel/ScreenShake").isOn);
+		Assert.Equal(0.3f, Play.Get<Slider>("Manager/IngameMenu/OptionsPanel/MusicVolume").value);
+		Assert.Equal(0.6f, Play.Get<Slider>("Manager/IngameMenu/OptionsPanel/SoundVolume").value);
+		Assert.False(Play.Get<Toggle>("Manager/IngameMenu/OptionsPanel/ScreenShake").isOn);
 	}
 
 	[Fact]

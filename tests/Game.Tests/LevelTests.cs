@@ -1,6 +1,3 @@
-using System;
-using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using TMPro;
@@ -17,31 +14,7 @@ public class LevelTests
 	{
 		Runner run = Play.Scene("LevelTest");
 		if (maxRoomDepth > 0) UnityEngine.Object.FindObjectOfType<WorldGenManager>().maxRoomDepth = maxRoomDepth;
-		return Generate(run);
-	}
-
-	static Runner Generate(Runner run)
-	{
-		for (int i = 0; i < 1500 && !Manager.SpeedRunTimer.running; i++) run.Execute("1");
-		Assert.True(Manager.SpeedRunTimer.running);
-		return run;
-	}
-
-	static Room_Manager[] Rooms => WorldGenManager.SpawnedRooms.Distinct().Select(r => r.GetComponent<Room_Manager>()).ToArray();
-
-	/// <summary>Walks the hero toward a point with the axes, a few frames at a time, until he is there or stop says so.</summary>
-	static void WalkTo(Runner run, Vector3 target, Func<bool> stop = null)
-	{
-		Player hero = Manager.GetPlayer;
-		for (int i = 0; i < 200 && !(stop?.Invoke() ?? false); i++)
-		{
-			Vector2 d = target - hero.transform.position;
-			if (d.magnitude < 0.2f) return;
-			// The hero scales vertical input by 0.8 before normalizing.
-			float h = d.x, v = d.y / 0.8f, m = Mathf.Max(Mathf.Abs(h), Mathf.Abs(v));
-			int frames = stop == null ? Mathf.Clamp(Mathf.FloorToInt(d.magnitude / (hero.speed / 60f)), 1, 10) : 1;
-			run.Execute(string.Format(CultureInfo.InvariantCulture, "{0} Horizontal={1} Vertical={2}", frames, h / m, v / m));
-		}
+		return Play.Generated(run);
 	}
 
 	/// <summary>The point three units inside a room from its door toward the given room, where the door's trigger sits.</summary>
@@ -62,7 +35,7 @@ public class LevelTests
 		room.SetActive(true);
 		Vector3 doorway = InsideDoorToward(room.GetComponent<Room_Manager>(), room.transform.position);
 		hero.position = new Vector3(doorway.x, doorway.y, hero.position.z);
-		WalkTo(run, PortalOf(room).transform.position, () => !Manager.GetPlayer.canMove);
+		Play.WalkTo(run, PortalOf(room).transform.position, () => !Manager.GetPlayer.canMove);
 	}
 
 	[Fact]
@@ -72,8 +45,8 @@ public class LevelTests
 		Player hero = Manager.GetPlayer;
 		run.Run("60");
 		Assert.False(hero.canMove);
-		Generate(run);
-		Room_Manager[] rooms = Rooms;
+		Play.Generated(run);
+		Room_Manager[] rooms = Play.Rooms;
 
 		foreach (Room_Door door in rooms.SelectMany(r => r.GetComponentsInChildren<Room_Door>(true)))
 		{
@@ -98,44 +71,35 @@ public class LevelTests
 	[Fact]
 	public void EnteringANormalRoomLocksItWakesItsEnemiesLaterAndTheLastDeathUnlocksIt()
 	{
-		TextWriter stdout = Console.Out;
-		var log = new StringWriter();
-		Console.SetOut(log);
-		try
-		{
-			Runner run = Generated();
-			run.Run("5 Vertical=1", "40");
-			FieldInfo activated(IEnemy e) => e.GetType().GetField("activated", BindingFlags.NonPublic | BindingFlags.Instance);
-			Room_Manager room = Rooms.First(r => r.roomDepth == 1 && r.enemiesInRoom > 0
-				&& r.GetComponentsInChildren<IEnemy>(true).Any(e => activated(e) != null));
-			WalkTo(run, InsideDoorToward(room, Vector3.zero), () => room.isRoomDiscovered);
+		using var log = new Play.Log();
+		Runner run = Generated();
+		run.Run("5 Vertical=1", "40");
+		FieldInfo activated(IEnemy e) => e.GetType().GetField("activated", BindingFlags.NonPublic | BindingFlags.Instance);
+		Room_Manager room = Play.Rooms.First(r => r.roomDepth == 1 && r.enemiesInRoom > 0
+			&& r.GetComponentsInChildren<IEnemy>(true).Any(e => activated(e) != null));
+		Play.WalkTo(run, InsideDoorToward(room, Vector3.zero), () => room.isRoomDiscovered);
 
-			Assert.True(room.isRoomDiscovered);
-			Assert.All(room.doors, d => Assert.False(d.doorOpened));
-			Assert.False(Manager.AllowTeleport);
-			IEnemy[] enemies = room.GetComponentsInChildren<IEnemy>();
-			Assert.Equal(room.enemiesInRoom, enemies.Length);
-			IEnemy waker = enemies.First(e => activated(e) != null);
-			run.Run("40");
-			Assert.False((bool)activated(waker).GetValue(waker));
-			run.Run("6");
-			Assert.True((bool)activated(waker).GetValue(waker));
+		Assert.True(room.isRoomDiscovered);
+		Assert.All(room.doors, d => Assert.False(d.doorOpened));
+		Assert.False(Manager.AllowTeleport);
+		IEnemy[] enemies = room.GetComponentsInChildren<IEnemy>();
+		Assert.Equal(room.enemiesInRoom, enemies.Length);
+		IEnemy waker = enemies.First(e => activated(e) != null);
+		run.Run("40");
+		Assert.False((bool)activated(waker).GetValue(waker));
+		run.Run("6");
+		Assert.True((bool)activated(waker).GetValue(waker));
 
-			foreach (IEnemy enemy in enemies.Skip(1)) enemy.Kill();
-			run.Run("10");
-			Assert.False(Manager.AllowTeleport);
-			Assert.DoesNotContain("event:/Environment/DoorOpen", log.ToString());
-			enemies[0].Kill();
-			run.Run("10");
-			Assert.All(room.doors, d => Assert.True(d.doorOpened));
-			Assert.True(Manager.AllowTeleport);
-			Assert.Contains("event:/Environment/DoorOpen", log.ToString());
-			Assert.Empty(EngineHost.Errors);
-		}
-		finally
-		{
-			Console.SetOut(stdout);
-		}
+		foreach (IEnemy enemy in enemies.Skip(1)) enemy.Kill();
+		run.Run("10");
+		Assert.False(Manager.AllowTeleport);
+		Assert.DoesNotContain("event:/Environment/DoorOpen", log.ToString());
+		enemies[0].Kill();
+		run.Run("10");
+		Assert.All(room.doors, d => Assert.True(d.doorOpened));
+		Assert.True(Manager.AllowTeleport);
+		Assert.Contains("event:/Environment/DoorOpen", log.ToString());
+		Assert.Empty(EngineHost.Errors);
 	}
 
 	[Fact]
@@ -185,7 +149,7 @@ public class LevelTests
 		run.Run("30");
 		Assert.False(timer.running);
 		Assert.Equal(Color.clear, text.color);
-		Generate(run);
+		Play.Generated(run);
 		run.Run("89");
 		Assert.Matches(@"^00:01:(4[89]|5[0-2])$", text.text);
 
@@ -210,7 +174,7 @@ public class LevelTests
 	{
 		Runner run = Generated(maxRoomDepth: 1);
 		Player hero = Manager.GetPlayer;
-		Room_Manager[] rooms = Rooms.Where(r => r.roomDepth == 1 && r.enemiesInRoom > 0).ToArray();
+		Room_Manager[] rooms = Play.Rooms.Where(r => r.roomDepth == 1 && r.enemiesInRoom > 0).ToArray();
 		void Clear(Room_Manager room)
 		{
 			room.DiscoverRoom();
@@ -236,29 +200,20 @@ public class LevelTests
 	[Fact]
 	public void APortalWithNoFreePartnerLinksOneWayAndReportsThePortalReached()
 	{
-		TextWriter stdout = Console.Out;
-		var log = new StringWriter();
-		Console.SetOut(log);
-		try
-		{
-			Runner run = Generated(maxRoomDepth: 1);
-			run.Run("5 Vertical=1", "40");
-			GameObject room = WorldGenManager.PortalRooms[0];
-			// As if every other portal had been used already.
-			foreach (GameObject other in WorldGenManager.PortalRooms.Skip(1)) PortalOf(other).isConnected = true;
-			EnterPortal(run, room);
-			run.Run("150");
+		using var log = new Play.Log();
+		Runner run = Generated(maxRoomDepth: 1);
+		run.Run("5 Vertical=1", "40");
+		GameObject room = WorldGenManager.PortalRooms[0];
+		// As if every other portal had been used already.
+		foreach (GameObject other in WorldGenManager.PortalRooms.Skip(1)) PortalOf(other).isConnected = true;
+		EnterPortal(run, room);
+		run.Run("150");
 
-			Assert.True(PortalOf(room).isConnected);
-			Assert.Contains(WorldGenManager.PortalRooms, r => InRoom(Manager.GetPlayer.transform.position, r));
-			Assert.Matches(@"\[Analytics\] portal_reached deaths=0 kills=0 playtime=", log.ToString());
-			Assert.Equal(1, PlayerPrefs.GetInt("PortalsEntered"));
-			Assert.Empty(EngineHost.Errors);
-		}
-		finally
-		{
-			Console.SetOut(stdout);
-		}
+		Assert.True(PortalOf(room).isConnected);
+		Assert.Contains(WorldGenManager.PortalRooms, r => InRoom(Manager.GetPlayer.transform.position, r));
+		Assert.Matches(@"\[Analytics\] portal_reached deaths=0 kills=0 playtime=", log.ToString());
+		Assert.Equal(1, PlayerPrefs.GetInt("PortalsEntered"));
+		Assert.Empty(EngineHost.Errors);
 	}
 
 	[Fact]
@@ -268,7 +223,7 @@ public class LevelTests
 		WorldGenManager level = WorldGenManager.instance;
 		// Enough rooms for depth 1 (5); against depth 20 (100) the same rooms are too few.
 		level.maxRoomDepth = 20;
-		WorldGenManager.FinishSpawn(Rooms[0], 4, 4);
+		WorldGenManager.FinishSpawn(Play.Rooms[0], 4, 4);
 		run.Run("2");
 		Assert.Equal("LevelTest", SceneManager.GetActiveScene().name);
 		Assert.True(level == null);

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using TMPro;
@@ -10,24 +9,12 @@ using Xunit;
 /// <summary>Jobs 16 (main menu), 17 (intro comic) and 18 (tutorial), run through the host's Menu, Comic and Tutorial scenes.</summary>
 public class MenuComicTutorialTests
 {
-	static T Get<T>(string name) => Runner.Find(name).GetComponent<T>();
-
-	static string Captured(Action action)
-	{
-		TextWriter old = Console.Out;
-		var log = new StringWriter();
-		Console.SetOut(log);
-		try { action(); }
-		finally { Console.SetOut(old); }
-		return log.ToString();
-	}
-
 	[Fact]
 	public void MainMenu_FadesIn_TogglesOptionsAndSound_PlayResetsKillsAndLoadsTutorial_MusicStays()
 	{
 		Runner run = Play.Scene("Menu");
 		PlayerPrefs.SetInt("Kills", 5);
-		var menu = Get<MenuHandler>("MenuCanvas");
+		var menu = Play.Get<MenuHandler>("MenuCanvas");
 		GameObject music = Runner.Find("MenuMusic");
 		run.Run("1");
 		Assert.True(menu.blackOverlay.color.a > 0.9f);
@@ -35,10 +22,10 @@ public class MenuComicTutorialTests
 		Assert.Equal(0, menu.blackOverlay.color.a);
 
 		run.Run("click Options", "1");
-		Assert.True(Get<Slider>("MusicSlider").interactable && Get<Button>("Back").interactable);
+		Assert.True(Play.Get<Slider>("MusicSlider").interactable && Play.Get<Button>("Back").interactable);
 		Assert.True(menu.optionsAnimator.GetCurrentAnimatorStateInfo(0).IsName("Open"));
 		run.Run("click Back", "1");
-		Assert.False(Get<Slider>("MusicSlider").interactable);
+		Assert.False(Play.Get<Slider>("MusicSlider").interactable);
 		Assert.True(menu.optionsAnimator.GetCurrentAnimatorStateInfo(0).IsName("Close"));
 
 		// No Audio pref yet: the first toggle writes 0, the next flips it to 1.
@@ -67,8 +54,8 @@ public class MenuComicTutorialTests
 	{
 		Runner run = Play.Scene("Menu");
 		run.Run("125");
-		Animator playIcon = Runner.Find("Play").GetComponent<MenuButtonHandler>().animator;
-		TextMeshProUGUI discordText = Get<ButtonTransitionTextChanger>("Discord").textBox;
+		Animator playIcon = Play.Get<MenuButtonHandler>("Play").animator;
+		TextMeshProUGUI discordText = Play.Get<ButtonTransitionTextChanger>("Discord").textBox;
 		Assert.False(playIcon.enabled);
 		run.Run("hover Play", "1");
 		Assert.True(playIcon.enabled);
@@ -79,7 +66,7 @@ public class MenuComicTutorialTests
 		run.Run("hover", "1");
 		Assert.Equal(FontStyles.Normal, discordText.fontStyle);
 
-		string log = Captured(() => run.Run("click Discord"));
+		string log = Play.Captured(() => run.Run("click Discord"));
 		Assert.Contains("discord_signup", log);
 		Assert.Contains("Application.OpenURL: https://invite.example/community", log);
 
@@ -95,7 +82,7 @@ public class MenuComicTutorialTests
 		Assert.False(EngineHost.QuitRequested);
 		run.Run("30");
 		Assert.True(EngineHost.QuitRequested);
-		Assert.True(Get<MenuHandler>("MenuCanvas").blackOverlay.color.a > 0.5f);
+		Assert.True(Play.Get<MenuHandler>("MenuCanvas").blackOverlay.color.a > 0.5f);
 		Assert.Empty(EngineHost.Errors);
 	}
 
@@ -103,8 +90,8 @@ public class MenuComicTutorialTests
 	public void IntroComic_TypesEachLineWithMarkup_WaitsForFire1_MovesThroughPanels_EndsInMenu()
 	{
 		Runner run = Play.Scene("Comic");
-		var text = Get<TextMeshProUGUI>("DialogueText");
-		var manager = Get<comic_manager_script>("ComicCanvas");
+		var text = Play.Get<TextMeshProUGUI>("DialogueText");
+		var manager = Play.Get<comic_manager_script>("ComicCanvas");
 		Image shadow = manager.comicPanels[1].GetComponent<comic_2_script>().shadow;
 		comic_4_script comic4 = manager.comicPanels[3].GetComponent<comic_4_script>();
 		string Panels() => string.Concat(manager.comicPanels.Select(p => p.activeSelf ? "1" : "0"));
@@ -142,9 +129,9 @@ public class MenuComicTutorialTests
 	public void IntroComic_WithoutFire1StaysOnItsLine_EscapeFadesOnceToMenu()
 	{
 		Runner run = Play.Scene("Comic");
-		var manager = Get<comic_manager_script>("ComicCanvas");
+		var manager = Play.Get<comic_manager_script>("ComicCanvas");
 		run.Run("300");
-		Assert.Equal("Long ago, the <b>dice gods</b> ruled.", Get<TextMeshProUGUI>("DialogueText").text);
+		Assert.Equal("Long ago, the <b>dice gods</b> ruled.", Play.Get<TextMeshProUGUI>("DialogueText").text);
 		Assert.True(manager.comicPanels[0].activeSelf);
 
 		// A second Escape during the fade starts no new one: the load comes 2 s after the first.
@@ -160,7 +147,7 @@ public class MenuComicTutorialTests
 	public void DialogueHandler_ClosesOpenStyles_SetsSpeed_SkipsConfirmation_WaitsDelay_StopsAtEnd()
 	{
 		Runner run = Play.Scene("Comic");
-		var handler = Get<DialogueHandler>("DialogueBox");
+		var handler = Play.Get<DialogueHandler>("DialogueBox");
 		var trigger = new GameObject("LineTrigger");
 		trigger.SetActive(false);
 		var asset = ScriptableObject.CreateInstance<DialogueAsset>();
@@ -206,8 +193,8 @@ public class MenuComicTutorialTests
 		Runner run = Play.Scene("Tutorial");
 		Text tip = TutorialManager.GetTooltipTextField();
 		GameObject panel = tip.transform.parent.gameObject;
-		Player hero = Get<Player>("Player");
-		var dummy = Get<Damageable>("TrainingDummy");
+		Player hero = Play.Get<Player>("Player");
+		var dummy = Play.Get<Damageable>("TrainingDummy");
 
 		// Moving wakes the hero; he walks into the first step, then back over his head to pick it up.
 		run.Run("42 Horizontal=1");
@@ -240,7 +227,7 @@ public class MenuComicTutorialTests
 		Assert.Equal("Reward dice give items. Risky ones may hurt.", tip.text);
 
 		run.Run("22 Vertical=1");
-		Assert.True(Get<Animator>("TutorialDoor").GetBool("Open"));
+		Assert.True(Play.Get<Animator>("TutorialDoor").GetBool("Open"));
 		run.Run("20 Vertical=1", "50");
 		Assert.Equal("Tutorial", SceneManager.GetActiveScene().name);
 		run.Run("12");
@@ -253,7 +240,7 @@ public class MenuComicTutorialTests
 	{
 		Runner run = Play.Scene("Tutorial");
 		GameObject indicator = Runner.Find("EnemyIndicator");
-		var hint = Get<TextMeshPro>("HintArea/HintText");
+		var hint = Play.Get<TextMeshPro>("HintArea/HintText");
 
 		run.Run("52 Horizontal=-1");
 		Assert.False(indicator);

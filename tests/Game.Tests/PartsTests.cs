@@ -1,7 +1,4 @@
-using System;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Tilemaps;
 using Xunit;
@@ -12,35 +9,14 @@ public class PartsTests
 	/// <summary>Runs frames until the level is built and the hero freed (a touch of input then wakes him).</summary>
 	static Runner Level(int seed = 1)
 	{
-		Runner run = Play.Scene("LevelTest", seed);
-		run.Run("100");
-		while (!Manager.GetPlayer.canMove) run.Execute("20");
-		run.Run("1 Horizontal=1", "30");
-		return run;
-	}
-
-	static float Music(string parameter)
-	{
-		var field = typeof(CameraController).GetField("musicInstance", BindingFlags.NonPublic | BindingFlags.Instance);
-		((FMOD.Studio.EventInstance)field.GetValue(Manager.GetCamera)).getParameterValue(parameter, out float value);
-		return value;
-	}
-
-	static string Capture(Action action)
-	{
-		TextWriter old = Console.Out;
-		var log = new StringWriter();
-		Console.SetOut(log);
-		try { action(); }
-		finally { Console.SetOut(old); }
-		return log.ToString();
+		return Play.Generated(Play.Scene("LevelTest", seed), "1 Horizontal=1", "30");
 	}
 
 	[Fact]
 	public void StartRoomPropsSpawnAnimateAndSwapAroundTheHero()
 	{
 		Runner run = null;
-		string log = Capture(() =>
+		string log = Play.Captured(() =>
 		{
 			run = Play.Scene("LevelTest");
 			run.Run("1");
@@ -50,14 +26,14 @@ public class PartsTests
 		Assert.True(steam.GetComponent<ParticleSystem>().isPlaying);
 		Assert.True(steam.transform.GetChild(0).GetComponent<ParticleSystem>().isPlaying);
 		Assert.Null(GameObject.Find("GeyserRock(Clone)"));
-		log += Capture(() => run.Run("30"));
+		log += Play.Captured(() => run.Run("30"));
 		// The events at 0.5 s: Animator_Spawner throws the rock one unit up, AudioClipPlayer plays the sound.
 		Transform geyser = Runner.Find("StartRoom/Geyser").transform;
 		Assert.Equal(geyser.position + Vector3.up, GameObject.Find("GeyserRock(Clone)").transform.position);
 		Assert.Contains("[FMOD] event:/Environment/Geyser", log);
 
 		// The torch waits 0.3 to 1.2 s, then starts at a speed of its own.
-		Animator torch = Runner.Find("StartRoom/Torch").GetComponent<Animator>();
+		Animator torch = Play.Get<Animator>("StartRoom/Torch");
 		run.Run("60");
 		Assert.True(steam);
 		Assert.True(torch.GetBool("Go"));
@@ -66,10 +42,9 @@ public class PartsTests
 		run.Run("10");
 		Assert.False(steam);
 
-		while (!Manager.GetPlayer.canMove) run.Execute("20");
-		run.Run("1 Vertical=1", "30");
+		Play.Generated(run, "1 Vertical=1", "30");
 		// The pillar (foot at y 3) draws under the hero below it and over him above it.
-		SpriteRenderer pillar = Runner.Find("StartRoom/Pillar").GetComponent<SpriteRenderer>();
+		SpriteRenderer pillar = Play.Get<SpriteRenderer>("StartRoom/Pillar");
 		Assert.Equal(6, pillar.sortingOrder);
 		run.Run("30 Vertical=1");
 		Assert.True(Manager.GetPlayer.transform.position.y > 3);
@@ -78,7 +53,7 @@ public class PartsTests
 		Assert.Equal(6, pillar.sortingOrder);
 
 		// SpriteSwapper: the spikes retract and come back.
-		var spikes = Runner.Find("StartRoom/Spikes").GetComponent<SpriteSwapper>();
+		var spikes = Play.Get<SpriteSwapper>("StartRoom/Spikes");
 		spikes.SwapSprite(true);
 		Assert.Equal("SpikesRetracted", spikes.GetComponent<SpriteRenderer>().sprite.name);
 		spikes.SwapSprite(false);
@@ -94,46 +69,35 @@ public class PartsTests
 		Assert.Empty(EngineHost.Errors);
 	}
 
-	/// <summary>Walks the hero straight at a point, a frame at a time.</summary>
-	static void Walk(Runner run, Vector3 target)
-	{
-		Transform hero = Manager.GetPlayer.transform;
-		for (int i = 0; i < 600 && Vector2.Distance(hero.position, target) > 0.3f; i++)
-		{
-			Vector2 d = target - hero.position;
-			run.Execute($"1 Horizontal={Mathf.Clamp(d.x, -1, 1)} Vertical={Mathf.Clamp(d.y, -1, 1)}");
-		}
-	}
-
 	[Fact]
 	public void StartRoomAndArenaTriggersHurtPlayMusicAndOpenTheArenaOnceItsEnemiesAreGone()
 	{
 		Runner run = Level();
 		Player hero = Manager.GetPlayer;
-		GameObject crosshair = Runner.Find("Manager/CrosshairHandler").GetComponent<CrosshairHandler>().crosshair;
+		GameObject crosshair = Play.Get<CrosshairHandler>("Manager/CrosshairHandler").crosshair;
 		run.Run("mouse 300 200", "1 Fire1");
 		Assert.Equal(new Vector3(300, 200, 0), crosshair.transform.position);
 		Assert.True(crosshair.GetComponent<UnityEngine.UI.Image>().color.g < 0.5f);
 
 		// The music trigger (0, -4) sets its parameter once; the spikes (-6, -4.5) hurt the hero.
-		Walk(run, new Vector3(0, -4));
-		Assert.Equal(1, Music("Intensity"));
+		Play.WalkTo(run, new Vector3(0, -4));
+		Assert.Equal(1, Play.Music("Intensity"));
 		Manager.GetCamera.SetFmodParameter("Intensity", 0);
-		Walk(run, new Vector3(-6, -4.3f));
+		Play.WalkTo(run, new Vector3(-6, -4.3f));
 		run.Run("8");
 		Assert.Equal(3, hero.Health);
-		Walk(run, new Vector3(0, -4));
-		Assert.Equal(0, Music("Intensity"));
+		Play.WalkTo(run, new Vector3(0, -4));
+		Assert.Equal(0, Play.Music("Intensity"));
 
 		// The nearest Arena: its door trigger locks it and sets the music to fast.
-		Room_Manager arena = WorldGenManager.SpawnedRooms.Select(r => r.GetComponent<Room_Manager>())
+		Room_Manager arena = Play.Rooms
 			.Where(r => r.name == "Arena(Clone)" && r.gameObject.activeSelf).OrderBy(r => r.transform.position.magnitude).First();
 		Manager.GetCamera.SetFmodParameter("Slow", 1);
 		Transform doorTrigger = arena.GetComponentsInChildren<Room_DoorTrigger>().OrderBy(t => t.transform.position.magnitude).First().transform;
-		string log = Capture(() => Walk(run, doorTrigger.position));
+		string log = Play.Captured(() => Play.WalkTo(run, doorTrigger.position));
 		Assert.Contains("[FMOD] event:/Environment/DoorClose", log);
 		Assert.True(arena.isRoomDiscovered);
-		Assert.Equal(0, Music("Slow"));
+		Assert.Equal(0, Play.Music("Slow"));
 		Room_Door[] doors = arena.GetComponentsInChildren<Room_Door>();
 		Assert.All(doors, d => Assert.False(d.doorOpened));
 

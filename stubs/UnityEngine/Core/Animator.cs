@@ -8,7 +8,7 @@ namespace UnityEngine
     public sealed class Animator : Behaviour
     {
         [Serializable]
-        internal sealed class StateEvent { public string state, method, stringArg; public float time; public int intArg; }
+        internal sealed class StateEvent { public string state, method; public float time; public int intArg; }
         [Serializable]
         internal sealed class StateBehaviour { public string state; public StateMachineBehaviour behaviour; }
 
@@ -25,15 +25,11 @@ namespace UnityEngine
 
         public float speed { get; set; } = 1f;
         public AnimatorUpdateMode updateMode { get; set; }
-        public string CurrentState => current;
 
         public void AddEvent(string state, float time, string method, int intArg = 0) =>
             events.Add(new StateEvent { state = state, time = time, method = method, intArg = intArg });
-        public void AddEvent(string state, float time, string method, string stringArg) =>
-            events.Add(new StateEvent { state = state, time = time, method = method, stringArg = stringArg });
         public void AddBehaviour(string state, StateMachineBehaviour behaviour) =>
             behaviours.Add(new StateBehaviour { state = state, behaviour = behaviour });
-        public bool IsInState(string state) => current != null && Info(current).IsName(state);
 
         /// <summary>Makes the state current and restarts it (exit/enter callbacks of StateMachineBehaviours).</summary>
         public void Play(string stateName) => Play(stateName, -1, 0f);
@@ -68,7 +64,7 @@ namespace UnityEngine
             {
                 if (entries != entry || destroyed) return;
                 firedUpTo = e.time;
-                gameObject.Message(e.method, e.stringArg ?? (object)e.intArg);
+                gameObject.Message(e.method, e.intArg);
             }
             if (entries == entry) firedUpTo = Math.Max(firedUpTo, stateTime);
         }
@@ -79,13 +75,11 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => parameters[name] = value;
         public void SetInteger(string name, int value) => parameters[name] = value;
         public void SetTrigger(string name) => parameters[name] = true;
-        public void ResetTrigger(string name) => parameters[name] = false;
         public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
-        public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0f;
         public int GetInteger(string name) => parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
     }
 
-    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+    public enum AnimatorUpdateMode { Normal, UnscaledTime = 2 }
 
     public struct AnimatorStateInfo
     {
@@ -93,14 +87,12 @@ namespace UnityEngine
         internal AnimatorStateInfo(string name, float time) { m_Name = name; normalizedTime = time; }
         /// <summary>State time over a one second clip.</summary>
         public float normalizedTime { get; }
-        public float length => 1f;
         public bool IsName(string name) => name == m_Name || name == "Base Layer." + m_Name;
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 }

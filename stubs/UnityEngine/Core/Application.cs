@@ -6,7 +6,6 @@ namespace UnityEngine
     public static class Application
     {
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isPlaying => true;
         public static void OpenURL(string url) => Console.WriteLine("Application.OpenURL: " + url);
         public static void Quit() => EngineHost.QuitRequested = true;
     }
@@ -16,12 +15,9 @@ namespace UnityEngine
         public static void Log(object message) => Console.WriteLine(Text(message));
         public static void LogWarning(object message) => Console.WriteLine("Warning: " + Text(message));
         public static void LogError(object message) => Console.WriteLine("Error: " + Text(message));
-        public static void LogException(Exception exception) => Console.WriteLine("Exception: " + exception);
         public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
         public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
         static string Text(object message) => message?.ToString() ?? "Null";
     }
 
@@ -37,7 +33,7 @@ namespace UnityEngine
         public static int height => 1080;
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
+    public enum CursorLockMode { None, Confined = 2 }
 
     public static class Cursor
     {

@@ -5,17 +5,13 @@ namespace UnityEngine
 {
     public sealed class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
 
         /// <summary>The first enabled camera tagged "MainCamera" on an active scene object.</summary>
         public static Camera main => GameObject.SceneObjects
             .Where(o => o.activeInHierarchy && o.CompareTag("MainCamera"))
             .Select(o => o.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
-
-        public float aspect => (float)Screen.width / Screen.height;
 
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {

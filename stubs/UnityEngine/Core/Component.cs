@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Component and UnityEngine.Behaviour: the parts attached to a GameObject.
-using System;
 
 namespace UnityEngine
 {
@@ -12,19 +11,10 @@ namespace UnityEngine
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public bool CompareTag(string tag) => gameObject.CompareTag(tag);
 
-        // The engine's deprecated shortcut properties.
-        public Rigidbody rigidbody => GetComponent<Rigidbody>();
-        public Renderer renderer => GetComponent<Renderer>();
-        public Collider collider => GetComponent<Collider>();
-
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
-        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => gameObject.SendMessage(methodName, value);
 
         /// <summary>Once per frame for live scene components on active objects (enabled, if a Behaviour).</summary>
         internal virtual void EngineTick(float dt) { }

@@ -99,8 +99,6 @@ namespace UnityEngine
             running.RemoveAll(c => c.done);
         }
 
-        internal static void Stop(Coroutine c) { if (c != null) c.done = true; }
-
         internal static void StopAll(MonoBehaviour owner)
         {
             foreach (var c in running) if (c.owner == (object)owner) c.done = true;
@@ -108,9 +106,6 @@ namespace UnityEngine
         }
 
         internal static void Invoke(MonoBehaviour owner, string method, float delay) => invokes.Add((owner, method, Time.scaled + delay));
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method) =>
-            invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
 
         internal static void RunInvokes()
         {

@@ -112,7 +112,6 @@ namespace UnityEngine
         }
 
         public void SendMessage(string methodName) => Message(methodName, null);
-        public void SendMessage(string methodName, object value) => Message(methodName, value);
 
         /// <summary>Calls the named method (any access level, inherited too) on every MonoBehaviour here, if active.</summary>
         internal void Message(string method, object arg)

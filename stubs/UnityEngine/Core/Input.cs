@@ -11,20 +11,14 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; private set; }
 
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out var v) ? v : 0f;
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
         public static bool GetButton(string buttonName) => heldThisFrame.Contains(buttonName);
         public static bool GetButtonDown(string buttonName) => down.Contains(buttonName);
-        public static bool GetButtonUp(string buttonName) => up.Contains(buttonName);
-        public static bool GetKey(KeyCode key) => heldThisFrame.Contains(key.ToString());
         public static bool GetKeyDown(KeyCode key) => down.Contains(key.ToString());
-        public static bool GetKeyUp(KeyCode key) => up.Contains(key.ToString());
 
         // Host side: the values hold until changed.
         public static void SetAxis(string name, float value) => axes[name] = value;
         public static void SetHeld(string nameOrKey, bool isHeld) { if (isHeld) held.Add(nameOrKey); else held.Remove(nameOrKey); }
         public static void SetMousePosition(Vector3 position) => mousePosition = position;
-        /// <summary>Host side: releases every axis, button and key (they read as going up next frame).</summary>
-        public static void ReleaseAll() { axes.Clear(); held.Clear(); }
 
         /// <summary>At frame start: keys held now but not last frame went down, the others went up.</summary>
         internal static void BeginFrame()
@@ -45,12 +39,8 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-        RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
-        Mouse0 = 323, Mouse1, Mouse2
+        Tab = 9, Escape = 27,
+        I = 105,
+        F11 = 292, F12
     }
 }

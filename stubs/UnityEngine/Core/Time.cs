@@ -10,8 +10,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; } = Step;
         public static float unscaledDeltaTime { get; private set; } = Step;
         public static float time => (float)scaled;
-        public static float unscaledTime => (float)unscaled;
-        public static float realtimeSinceStartup => (float)unscaled;
         public static int frameCount { get; private set; }
         public static float fixedDeltaTime { get; set; } = Step;
         public static float timeScale { get => s_TimeScale; set => s_TimeScale = value < 0 ? 0 : value; }

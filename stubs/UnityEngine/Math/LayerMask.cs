@@ -7,8 +7,6 @@ namespace UnityEngine
     {
         int m_Mask;
 
-        public int value { get => m_Mask; set => m_Mask = value; }
-
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
 
@@ -33,8 +31,6 @@ namespace UnityEngine
                 if (names[i] == null) { names[i] = layerName; return i; }
             return -1;
         }
-
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? names[layer] ?? "" : "";
 
         public static int GetMask(params string[] layerNames)
         {

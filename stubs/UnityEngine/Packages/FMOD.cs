@@ -10,7 +10,7 @@ namespace FMOD
 
 namespace FMOD.Studio
 {
-    public enum STOP_MODE { ALLOWFADEOUT, IMMEDIATE }
+    public enum STOP_MODE { ALLOWFADEOUT }
 
     // A handle: copies of the struct share one state object.
     public struct EventInstance
@@ -45,9 +45,6 @@ namespace FMOD.Studio
             if (!Valid) return RESULT.ERR_INVALID_HANDLE;
             return state.parameters.TryGetValue(name, out value) ? RESULT.OK : RESULT.ERR_EVENT_NOTFOUND;
         }
-
-        public RESULT setParameterByName(string name, float value) => setParameterValue(name, value);
-        public RESULT getParameterByName(string name, out float value) => getParameterValue(name, out value);
     }
 
     public struct Bus

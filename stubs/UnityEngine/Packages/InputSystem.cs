@@ -53,9 +53,6 @@ namespace UnityEngine.Experimental.Input.Controls
     {
         int pressedFrame = -1;
 
-        // Host: press the button in the frame that runs next.
-        public void Press() => pressedFrame = Time.frameCount + 1;
-
         public bool wasJustPressed => pressedFrame == Time.frameCount;
     }
 }

@@ -38,8 +38,6 @@ namespace UnityEngine
 
         /// <summary>Enabled, alive and on an active scene object.</summary>
         internal bool Live => m_Enabled && !destroyed && gameObject.activeInHierarchy && !gameObject.isAsset;
-
-        public Vector3 ClosestPoint(Vector3 position) => bounds.ClosestPoint(position);
     }
 
     public class BoxCollider : Collider

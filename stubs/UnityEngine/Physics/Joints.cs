@@ -8,7 +8,6 @@ namespace UnityEngine
         public Vector3 anchor;
         /// <summary>In the connected body's local space.</summary>
         public Vector3 connectedAnchor;
-        public bool autoConfigureConnectedAnchor = true;
 
         internal virtual void Step() { }
     }
@@ -16,7 +15,6 @@ namespace UnityEngine
     public sealed class SpringJoint : Joint
     {
         public float spring = 10f;
-        public float damper = 0.2f;
 
         /// <summary>Plain stand-in for a stiff spring: snaps the body onto the connected anchor and matches its velocity.</summary>
         internal override void Step()

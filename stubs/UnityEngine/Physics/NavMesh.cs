@@ -27,8 +27,6 @@ namespace UnityEngine.AI
     public sealed class NavMeshAgent : Behaviour
     {
         public float speed = 3.5f;
-        public float angularSpeed = 120f;
-        public float acceleration = 8f;
         public float stoppingDistance;
         public bool updatePosition = true;
         public bool updateRotation = true;
@@ -40,10 +38,6 @@ namespace UnityEngine.AI
         [NonSerialized] Vector3 m_Velocity;
 
         public bool isOnNavMesh => enabled && gameObject.activeInHierarchy;
-        public bool hasPath => m_HasPath;
-        public Vector3 velocity { get => m_Velocity; set => m_Velocity = value; }
-        public Vector3 destination { get => m_HasPath ? m_Destination : transform.position; set => SetDestination(value); }
-        public float remainingDistance => m_HasPath ? Vector3.Distance(transform.position, m_Destination) : 0f;
 
         /// <summary>Disabling or deactivating the agent drops its path, as in the engine.</summary>
         internal override void EngineDisabled() => ResetPath();
@@ -57,7 +51,6 @@ namespace UnityEngine.AI
         }
 
         public void ResetPath() { m_HasPath = false; m_Velocity = Vector3.zero; }
-        public bool Warp(Vector3 newPosition) { transform.position = newPosition; ResetPath(); return true; }
 
         /// <summary>Moves straight toward the destination at speed, stopping on it (or within stoppingDistance).</summary>
         internal override void EngineTick(float dt)

@@ -4,14 +4,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
+    public enum ParticleSystemStopBehavior { StopEmitting = 1 }
     public enum ParticleSystemStopAction { None = 0, Disable = 1, Destroy = 2, Callback = 3 }
 
     public struct ParticleCollisionEvent
     {
         public Vector3 intersection { get; internal set; }
-        public Vector3 normal { get; internal set; }
-        public Vector3 velocity { get; internal set; }
         public Component colliderComponent { get; internal set; }
     }
 
@@ -34,10 +32,7 @@ namespace UnityEngine
         public EmissionModule emission => new EmissionModule(this);
 
         public bool isPlaying { get { Init(); return m_Playing; } }
-        public bool isPaused { get { Init(); return m_Paused; } }
         public bool isStopped { get { Init(); return !m_Playing && !m_Paused; } }
-        public bool isEmitting => isPlaying && emissionEnabled;
-        public float time { get { Init(); return m_Time; } set => m_Time = value; }
 
         /// <summary>playOnAwake: the system starts playing each time it becomes active in a scene; deactivating stops it.</summary>
         internal override void EngineEnabled()
@@ -66,11 +61,6 @@ namespace UnityEngine
             }
         }
 
-        public void Pause(bool withChildren = true)
-        {
-            foreach (var ps in Family(withChildren)) { ps.Init(); if (ps.m_Playing) { ps.m_Playing = false; ps.m_Paused = true; } }
-        }
-
         /// <summary>Stops at once (there are no live particles to wait for), then runs the stop action.</summary>
         public void Stop(bool withChildren = true, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting)
         {
@@ -80,8 +70,6 @@ namespace UnityEngine
                 if (ps.m_Playing || ps.m_Paused) ps.Stopped();
             }
         }
-
-        public void Clear(bool withChildren = true) { }
 
         IEnumerable<ParticleSystem> Family(bool withChildren) =>
             withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };

@@ -14,8 +14,6 @@ namespace UnityEngine
         public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider { get; internal set; }
-        public Transform transform => collider ? collider.transform : null;
-        public Rigidbody rigidbody => collider ? collider.attachedRigidbody : null;
     }
 
     /// <summary>What a collision message receives: the other collider and its object.</summary>
@@ -23,7 +21,6 @@ namespace UnityEngine
     {
         public Collider collider { get; }
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
         public Rigidbody rigidbody { get; }
         /// <summary>The other body's velocity relative to this one.</summary>
         public Vector3 relativeVelocity { get; }
@@ -111,8 +108,6 @@ namespace UnityEngine
             return Candidates(layerMask, queryTriggerInteraction).Where(c => c.bounds.Intersects(box)).ToArray();
         }
 
-        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents) => OverlapBox(center, halfExtents, Quaternion.identity);
-
         /// <summary>The capsule is swept as spheres along the segment point0..point1.</summary>
         public static Collider[] OverlapCapsule(Vector3 point0, Vector3 point1, float radius, int layerMask = AllLayers,
                                                 QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
@@ -150,10 +145,6 @@ namespace UnityEngine
             }
             return found;
         }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers,
-                                   QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal) =>
-            Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
 
         /// <summary>
         /// Slab test of a ray (unit dir) against the box lo..hi over the first `axes` axes. Gives the entry distance and the

@@ -8,7 +8,6 @@ namespace UnityEngine
     {
         bool m_Enabled = true;
 
-        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
         public bool isTrigger;
         public Vector2 offset;
 
@@ -56,8 +55,6 @@ namespace UnityEngine
         /// <summary>Distance as a fraction of the line's length.</summary>
         public float fraction { get; set; }
         public Collider2D collider { get; internal set; }
-        public Transform transform => collider ? collider.transform : null;
-        public Rigidbody2D rigidbody => collider ? collider.attachedRigidbody : null;
 
         public static implicit operator bool(RaycastHit2D hit) => hit.collider;
     }
@@ -65,9 +62,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; }
-        public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
         internal Collision2D(Collider2D other) => collider = other;
     }
 

@@ -6,13 +6,12 @@ namespace UnityEngine
     public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
     public enum ForceMode2D { Force = 0, Impulse = 1 }
     [Flags]
-    public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
+    public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotation = 112 }
 
     public class Rigidbody : Component
     {
         public float mass = 1f;
         public float drag;
-        public float angularDrag = 0.05f;
         public bool useGravity = true;
         public bool isKinematic;
         /// <summary>Frozen position axes: the body's velocity never moves it along them.</summary>
@@ -25,9 +24,6 @@ namespace UnityEngine
         public Vector3 position { get => transform.position; set => transform.position = value; }
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 
-        public void MovePosition(Vector3 position) => transform.position = position;
-        public void MoveRotation(Quaternion rot) => transform.rotation = rot;
-
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             switch (mode)
@@ -38,8 +34,6 @@ namespace UnityEngine
                 case ForceMode.VelocityChange: m_Velocity += force; break;
             }
         }
-
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
 
         /// <summary>Pushes away from the explosion, fading linearly to nothing at radius (0 = no fall-off).</summary>
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius,
@@ -75,9 +69,6 @@ namespace UnityEngine
 
         [NonSerialized] Vector2 m_Velocity;
         [NonSerialized] Vector2 m_Acceleration;
-
-        public Vector2 velocity { get => m_Velocity; set => m_Velocity = value; }
-        public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
 
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {

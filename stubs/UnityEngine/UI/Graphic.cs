@@ -13,9 +13,6 @@ namespace UnityEngine.UI
         public virtual Color color { get => m_Color; set => m_Color = value; }
         public bool raycastTarget { get; set; } = true;
 
-        // The alpha CrossFadeAlpha works on (the engine's canvasRenderer.GetAlpha()); color is left as it is.
-        public float canvasAlpha => alpha;
-
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
         {
             fading = duration > 0 && gameObject.activeInHierarchy;

@@ -43,8 +43,6 @@ namespace UnityEngine.EventSystems
                 if (!before.Contains(o)) Send<IPointerEnterHandler>(o, h => h.OnPointerEnter(data));
         }
 
-        public static void Reset() => ResetState();
-
         internal static void ResetState()
         {
             Hovered = null;

@@ -24,7 +24,7 @@ namespace UnityEngine
         }
     }
 
-    public enum SpriteMaskInteraction { None, VisibleInsideMask, VisibleOutsideMask }
+    public enum SpriteMaskInteraction { None, VisibleInsideMask }
 
     public sealed class SpriteRenderer : Renderer
     {
