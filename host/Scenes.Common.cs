@@ -87,7 +87,7 @@ public static partial class Scenes
 		body.useGravity = false;
 		body.drag = 10;
 		// Knockback from enemies standing at z 0 would push him off his plane (z is height).
-		body.constraints = RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation;
+		body.constraints = RigidbodyConstraints.FreezePositionZ;
 		hero.GetComponent<BoxCollider>().size = new Vector3(0.8f, 0.8f, 2);
 		Player player = hero.GetComponent<Player>();
 		player.bulletPrefab = PlayerBullet;

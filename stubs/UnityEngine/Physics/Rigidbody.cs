@@ -6,7 +6,7 @@ namespace UnityEngine
     public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
     public enum ForceMode2D { Force = 0, Impulse = 1 }
     [Flags]
-    public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotation = 112 }
+    public enum RigidbodyConstraints { None = 0, FreezePositionZ = 8 }
 
     public class Rigidbody : Component
     {
@@ -53,8 +53,6 @@ namespace UnityEngine
             m_Acceleration = Vector3.zero;
             if (useGravity) m_Velocity += Physics.gravity * dt;
             m_Velocity *= Mathf.Max(0f, 1f - drag * dt);
-            if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) m_Velocity.x = 0;
-            if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) m_Velocity.y = 0;
             if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) m_Velocity.z = 0;
             if (m_Velocity != Vector3.zero) transform.position += m_Velocity * dt;
         }
