@@ -7,7 +7,6 @@ using UnityEngine;
 public class ActiveItem : Item
 {
     [HideInInspector] public bool ready = true;
-    protected bool pickedUp;
     public float cooldown;
 
     protected ActiveItem activeItem;
@@ -17,7 +16,7 @@ public class ActiveItem : Item
     {
         // ready stays false for cooldown seconds after each use, so held or repeated presses are
         // ignored until it ends.
-        if (ready && Input.GetButtonDown("Power"))
+        if (pickedUp && ready && Input.GetButtonDown("Power"))
         {
             Activate();
 

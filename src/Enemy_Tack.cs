@@ -48,7 +48,7 @@ public class Enemy_Tack : MonoBehaviour, IEnemy
     private OnEnemyDeath onDeath;
 
     private bool foundPlayer;
-    private bool activated = true;
+    private bool activated;
     private float currentTimeUntilNextAttack;
 
     // Speed multiplier (smoothly increase speed from 0 to X on detect)

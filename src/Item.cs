@@ -3,7 +3,7 @@ using UnityEngine.Serialization;
 
 public class Item : MonoBehaviour
 {
-    bool pickedUp;
+    protected bool pickedUp;
 
     public ItemData itemData;
 

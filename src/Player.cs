@@ -612,6 +612,7 @@ public partial class Player : MonoBehaviour, IDamageable
 		Manager.FadeHandler.FadeOut();
 		int killCount = PlayerPrefs.HasKey("Kills") ? PlayerPrefs.GetInt("Kills") : 0;
 		string enemy = killCount == 1 ? "enemy" : "enemies";
+		Manager.FadeHandler.EnabledText(true);
 		Manager.FadeHandler.SetText("You killed <b>" + killCount + "</b> " + enemy + "\nWould you like to...", 108);
 
 		// A missing Deaths key reads as 0, so the first death stores 1.

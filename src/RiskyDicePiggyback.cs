@@ -24,6 +24,7 @@ public class RiskyDicePiggyback : MonoBehaviour
     {
         if (!done && parentScript.playerNear && Input.GetButtonDown("Interact"))
         {
+            done = true;
             StartCoroutine(TimedEvent());
         }
     }

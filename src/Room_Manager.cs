@@ -501,6 +501,7 @@ public class Room_Manager : MonoBehaviour
                     else if (WorldGenManager.TreasureSpawnChance > 0.55f && roomDepth != 0)
                     {
                         spawnedRoomType = RoomType.Treasure;
+                        isTreasureRoom = true;
                     }
                     roomPrefab = WorldGenManager.GetARoomToSpawn(GetOppositeDirection(doors[i].doorDirection), spawnedRoomType, gameObject);
                     if (!roomPrefab) break;

@@ -221,6 +221,18 @@ public class CombatTests : IDisposable
 	}
 
 	[Fact]
+	public void DeathShowsItsTextWhereTheTutorialHadHiddenIt()
+	{
+		Runner run = AwakeInTutorial();
+		TextMeshProUGUI text = Manager.FadeHandler.GetComponentInChildren<TextMeshProUGUI>();
+		Assert.False(text.enabled);
+		Manager.GetPlayer.DealDamage(Manager.GetPlayer.Health, Manager.GetPlayer.gameObject, DamageType.Normal);
+		run.Run("240");
+		Assert.True(text.enabled);
+		Assert.StartsWith("You killed", text.text);
+	}
+
+	[Fact]
 	public void EnemiesHurtTheHeroOncePerWindowUntilHeDiesAndTheDeathIsCounted()
 	{
 		Runner run = AwakeInLevel(out Room_Manager room, out _);

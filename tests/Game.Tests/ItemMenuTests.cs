@@ -49,9 +49,12 @@ public class ItemMenuTests
 		Runner run = Level();
 		HeadProjectile head = Manager.GetPlayer.currentHead;
 		Drop("AutoCup", -2);
+		// Lying on the floor it is not the hero's yet: Power does nothing.
+		int side = head.currentSide;
+		run.Run("1 Power", "5");
+		Assert.Equal(side, head.currentSide);
 		run.Execute("15 Horizontal=-1");
 		Slider cooldown = Play.Get<Slider>("Manager/ActiveItem/Cooldown");
-		int side = head.currentSide;
 		run.Run("1 Power", "59");
 		Assert.NotEqual(side, side = head.currentSide);
 		Assert.InRange(cooldown.value, 0.6f, 0.7f);
@@ -169,7 +172,8 @@ public class ItemMenuTests
 		Room_Manager room = WorldGenManager.GetRoomAtPosition(Manager.GetPlayer.transform.position);
 		Room_Manager start = WorldGenManager.GetRoomAtPosition(Vector2.zero);
 		foreach (Damageable enemy in room.GetComponentsInChildren<Damageable>()) enemy.DealDamage(100, null, DamageType.Special);
-		run.Execute("5");
+		// A Tack goes 0.1 s after its death blow.
+		run.Execute("10");
 		Assert.True(Manager.AllowTeleport);
 
 		run.Run("1 Tab", "hover MapImage", MouseOnMap(Vector2.zero), "5");

@@ -10,9 +10,9 @@ using Xunit;
 public class LevelTests
 {
 	/// <summary>LevelTest run until the generator has built the level (the timer starts then); a depth above 0 replaces maxRoomDepth.</summary>
-	static Runner Generated(int maxRoomDepth = 0)
+	static Runner Generated(int maxRoomDepth = 0, int seed = 1)
 	{
-		Runner run = Play.Scene("LevelTest");
+		Runner run = Play.Scene("LevelTest", seed);
 		if (maxRoomDepth > 0) UnityEngine.Object.FindObjectOfType<WorldGenManager>().maxRoomDepth = maxRoomDepth;
 		return Play.Generated(run);
 	}
@@ -59,6 +59,11 @@ public class LevelTests
 		Assert.Equal(WorldGenManager.MaxDepth, rooms.Where(r => !r.IsPortalRoom).Max(r => r.roomDepth));
 		Assert.Equal(rooms.Max(r => r.roomDepth), rooms.Where(r => r.IsPortalRoom).Select(r => r.roomDepth).Distinct().Single());
 
+		// Treasure rooms are marked as such, so their doors switch the music to slow.
+		Room_Manager[] treasure = rooms.Where(r => r.roomType == RoomType.Treasure).ToArray();
+		Assert.NotEmpty(treasure);
+		Assert.All(treasure.SelectMany(r => r.GetComponentsInChildren<Room_DoorTrigger>(true)), t => Assert.True(t.playSlowMusic));
+
 		Assert.True(hero.canMove);
 		Assert.True(Manager.FadeHandler.animator.GetCurrentAnimatorStateInfo(0).IsName("FadeIn"));
 		EffectGroup[] faces = hero.currentHead.dieEffects.Where(e => e != null).ToArray();
@@ -72,11 +77,12 @@ public class LevelTests
 	public void EnteringANormalRoomLocksItWakesItsEnemiesLaterAndTheLastDeathUnlocksIt()
 	{
 		using var log = new Play.Log();
-		Runner run = Generated();
+		// Seed 34 puts a room with every walking kind, Tack included, next to the start room.
+		Runner run = Generated(seed: 34);
 		run.Run("5 Vertical=1", "40");
 		FieldInfo activated(IEnemy e) => e.GetType().GetField("activated", BindingFlags.NonPublic | BindingFlags.Instance);
 		Room_Manager room = Play.Rooms.First(r => r.roomDepth == 1 && r.enemiesInRoom > 0
-			&& r.GetComponentsInChildren<IEnemy>(true).Any(e => activated(e) != null));
+			&& r.GetComponentsInChildren<Enemy_Tack>(true).Any() && !r.GetComponentInChildren<Room_EnemyHandler>(true));
 		Play.WalkTo(run, InsideDoorToward(room, Vector3.zero), () => room.isRoomDiscovered);
 
 		Assert.True(room.isRoomDiscovered);
@@ -84,11 +90,11 @@ public class LevelTests
 		Assert.False(Manager.AllowTeleport);
 		IEnemy[] enemies = room.GetComponentsInChildren<IEnemy>();
 		Assert.Equal(room.enemiesInRoom, enemies.Length);
-		IEnemy waker = enemies.First(e => activated(e) != null);
+		IEnemy[] wakers = enemies.Where(e => activated(e) != null).ToArray();
 		run.Run("40");
-		Assert.False((bool)activated(waker).GetValue(waker));
+		Assert.All(wakers, e => Assert.False((bool)activated(e).GetValue(e)));
 		run.Run("6");
-		Assert.True((bool)activated(waker).GetValue(waker));
+		Assert.All(wakers, e => Assert.True((bool)activated(e).GetValue(e)));
 
 		foreach (IEnemy enemy in enemies.Skip(1)) enemy.Kill();
 		run.Run("10");

@@ -219,8 +219,10 @@ public class MenuComicTutorialTests
 		Assert.Equal("Your head is a die. Throw it with the right mouse button.", tip.text);
 		run.Run("click Next", "55 Horizontal=-1", "30 Vertical=1");
 		Assert.Null(GameObject.Find("TooltipReward"));
-		run.Run("1 Interact", "2");
+		// A second Interact at the die starts nothing more.
+		string said = Play.Captured(() => run.Run("1 Interact", "2", "1 Interact", "2"));
 		Assert.Single(hero.inventory);
+		Assert.Single(System.Text.RegularExpressions.Regex.Matches(said, "MACARENA"));
 		// A dice effect item opens the side picker first.
 		if (GameObject.Find("DiceSelect")) run.Run("click Side0");
 		run.Run("120", "8 Vertical=1");
