@@ -81,6 +81,11 @@ public static partial class Scenes
 		Rigidbody headBody = boss.headPrefab.GetComponent<Rigidbody>();
 		headBody.useGravity = false;
 		headBody.drag = 2;
+		// Its idle animation starts the screaming, which then schedules itself.
+		Boss_1_head headScript = boss.headPrefab.GetComponent<Boss_1_head>();
+		headScript.screamEvent = "event:/Boss/Scream";
+		headScript.moveEvent = "event:/Boss/Move";
+		boss.headPrefab.GetComponent<Animator>().AddEvent("Idle", 0, "PlayScream", 0);
 		boss.segmentPrefab = BossPart("Boss_1_body_segment", typeof(Boss_1_body_segment_script));
 		boss.diePrefab = BossPart("Boss_1_die", typeof(Boss_1_Die));
 		boss.looseSegment = BossLooseSegment();

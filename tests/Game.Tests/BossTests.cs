@@ -38,10 +38,15 @@ public class BossTests
 
 		run.Run("330");
 		Assert.True(boss.bossActive);
+		Assert.Contains("event:/Boss/Scream", log.ToString());
 		Transform head = boss.GetComponentInChildren<Boss_1_head>().transform;
 		Vector3 start = head.position;
-		// Aim north past the hero and shoot while the snake roams the room.
-		run.Run("mouse 960 1000", "240 Fire1");
+		// Aim at the head and shoot while the snake roams the room.
+		for (int i = 0; i < 12; i++)
+		{
+			Vector3 aim = Camera.main.WorldToScreenPoint(new Vector3(head.position.x, head.position.y, -1));
+			run.Run($"mouse {aim.x} {aim.y}", "20 Fire1");
+		}
 		Assert.NotEqual(start, head.position);
 		Assert.InRange(head.position.x, -4, 16);
 		Assert.InRange(head.position.y, -28, -12);
