@@ -7,17 +7,18 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         Color m_Color = Color.white;
-        [NonSerialized] float alpha = 1, fadeFrom, fadeTo, fadeTime, fadeDuration;
+        [NonSerialized] float fadeFrom, fadeTo, fadeTime, fadeDuration;
         [NonSerialized] bool fading, fadeUnscaled;
 
         public virtual Color color { get => m_Color; set => m_Color = value; }
         public bool raycastTarget { get; set; } = true;
 
+        /// <summary>Fades the colour's alpha to alpha over duration seconds.</summary>
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
         {
             fading = duration > 0 && gameObject.activeInHierarchy;
-            if (!fading) { this.alpha = alpha; return; }
-            fadeFrom = this.alpha;
+            if (!fading) { m_Color.a = alpha; return; }
+            fadeFrom = m_Color.a;
             fadeTo = alpha;
             fadeTime = 0;
             fadeDuration = duration;
@@ -29,7 +30,7 @@ namespace UnityEngine.UI
             if (!fading) return;
             fadeTime += fadeUnscaled ? Time.unscaledDeltaTime : dt;
             float t = Math.Min(fadeTime / fadeDuration, 1);
-            alpha = fadeFrom + (fadeTo - fadeFrom) * t;
+            m_Color.a = fadeFrom + (fadeTo - fadeFrom) * t;
             fading = t < 1;
         }
     }

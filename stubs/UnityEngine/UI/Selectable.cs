@@ -61,17 +61,17 @@ namespace UnityEngine.UI
     {
         public class SliderEvent : UnityEvent<float> { }
 
-        float m_MinValue, m_MaxValue = 1, m_Value;
+        float m_MaxValue = 1, m_Value;
         SliderEvent m_OnValueChanged = new SliderEvent();
 
         public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value); } }
         public float value { get => m_Value; set => Set(value); }
 
-        // Clamps to min..max; the event fires only when the value changes.
+        // Clamps to 0..max; the event fires only when the value changes.
         void Set(float input)
         {
-            float v = input < m_MinValue ? m_MinValue : input > m_MaxValue ? m_MaxValue : input;
+            float v = input < 0 ? 0 : input > m_MaxValue ? m_MaxValue : input;
             if (v == m_Value) return;
             m_Value = v;
             onValueChanged.Invoke(v);
