@@ -274,7 +274,7 @@ public class Boss_1 : MonoBehaviour, IDamageable, IMovable
 
 	public void DealDamage(int amount, GameObject instigator, DamageType damageType)
 	{
-		if (invulnerabiltyTimeLeft <= 0)
+		if (bossHead != null && invulnerabiltyTimeLeft <= 0)
 		{
 			// Every accepted hit costs exactly one point, whatever the amount passed in.
 			totalHealth--;

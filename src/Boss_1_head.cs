@@ -39,7 +39,7 @@ public class Boss_1_head : MonoBehaviour
 
 	void OnCollisionEnter(Collision collision)
 	{
-		if (script != null && script.bossActive)
+		if (script.bossActive)
 		{
 			// Anything with a rigidbody that the head touches gets pushed away from the head's
 			// centre.

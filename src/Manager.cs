@@ -137,6 +137,7 @@ public class Manager : MonoBehaviour
     public static void RestartLevel()
     {
         print(SceneManager.GetActiveScene().name);
+        Time.timeScale = 1f;
         SceneManager.LoadScene(SceneManager.GetActiveScene().name);
     }
 

@@ -110,7 +110,6 @@ public class comic_2_script : MonoBehaviour
                 }
             }
         }
-        textFinished = true;
     }
 
     public void nextComicPanel()

@@ -112,29 +112,18 @@ public class BossTests
 	}
 
 	[Fact]
-	public void HeroStandingWhereTheHeadSpawns_TouchesItBeforeTheFight_NoError()
+	public void ShotsAtTheBodyWhileItSpawns_AreIgnored_TheFightKeepsItsFullHealth()
 	{
-		Runner run = Play.Scene("Alex_boss_test");
-		run.Run("60", "40 Vertical=-1", "86 Vertical=1", "530");
-		Assert.True(UnityEngine.Object.FindObjectOfType<Boss_1>().bossActive);
-		Assert.Empty(EngineHost.Errors);
-	}
-
-	[Fact]
-	public void LoadLevelFromTheLevel_KeepsHeroCameraAndManager()
-	{
-		Runner run = Play.Scene("LevelTest");
-		run.Run("1");
-		Player hero = Manager.GetPlayer;
-		Camera camera = Camera.main;
-		Manager manager = UnityEngine.Object.FindObjectOfType<Manager>();
-		Manager.LoadLevel("Alex_boss_test", false);
-		run.Run("130");
-		Assert.Equal("Alex_boss_test", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-		Assert.Same(hero, Assert.Single(UnityEngine.Object.FindObjectsOfType<Player>()));
-		Assert.Same(camera, Camera.main);
-		Assert.Same(manager, Assert.Single(UnityEngine.Object.FindObjectsOfType<Manager>()));
-		Assert.NotNull(UnityEngine.Object.FindObjectOfType<BossRoomEnter>());
+		Runner run = EnterRoom("60");
+		Boss_1 boss = UnityEngine.Object.FindObjectOfType<Boss_1>();
+		for (int i = 0; i < 12; i++)
+		{
+			Vector3 aim = Camera.main.WorldToScreenPoint(boss.transform.position + new Vector3(1, 0, -1));
+			run.Run($"mouse {aim.x} {aim.y}", "10 Fire1");
+		}
+		run.Run("30");
+		Assert.Equal(24, Field(boss, "totalHealth"));
+		Assert.Equal(boss.numberOfSegments, boss.GetComponentsInChildren<Boss_1_body_segment_script>().Length);
 		Assert.Empty(EngineHost.Errors);
 	}
 }

@@ -176,6 +176,19 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void F12WhilePausedRestartsIntoALevelThatBuildsWithTimeRunning()
+	{
+		Runner run = Play.Generated(Play.Scene("LevelTest"));
+		run.Run("1 Escape", "1");
+		Assert.Equal(0, Time.timeScale);
+		string log = Play.Captured(() => run.Run("1 F12", "600"));
+		Assert.Single(log.Split('\n'), l => l.Contains("game_start"));
+		Assert.Equal(1, Time.timeScale);
+		Assert.True(Manager.SpeedRunTimer.running);
+		Assert.True(Play.Rooms.Length > 20);
+	}
+
+	[Fact]
 	public void AClearedRoomDropsAHealthDieOnlyWhenTheChanceRollsAndTheHeroIsHurt()
 	{
 		Runner run = Generated(maxRoomDepth: 1);

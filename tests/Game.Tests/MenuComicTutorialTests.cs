@@ -105,16 +105,23 @@ public class MenuComicTutorialTests
 			("<b>HEY!</b>", "0010"),
 			("Now he wants it <i>back</i>.", "0001"),
 		};
+		TextMeshProUGUI caption = manager.comicPanels[1].transform.Find("Text").GetComponent<TextMeshProUGUI>();
 		foreach (var (line, panels) in lines)
 		{
-			run.Run("100");
+			if (line.StartsWith("It"))
+			{
+				// Panel 2's caption, still typing when its first line was taken, is shown while this one types: Fire1 waits for the line.
+				run.Run("36");
+				Assert.Equal("A shadow crept\nover the land.", caption.text);
+				Assert.NotEqual(line, text.text);
+				run.Run("1 Fire1");
+			}
+			run.Run(line.StartsWith("A") ? "50" : "100");
 			Assert.Equal(line, text.text);
 			Assert.Equal(panels, Panels());
 			if (line.StartsWith("It")) Assert.True(shadow.transform.position.x < -100 && shadow.color.a < 0.1f);
 			run.Run("1 Fire1");
 		}
-		// Panel 2 types its own caption: '#' pauses, '/' breaks the line.
-		Assert.Equal("A shadow crept\nover the land.", manager.comicPanels[1].transform.Find("Text").GetComponent<TextMeshProUGUI>().text);
 
 		run.Run("150");
 		Assert.Equal("Comic", SceneManager.GetActiveScene().name);
