@@ -6,6 +6,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Experimental.Input;
+using UnityEngine.Experimental.Input.Controls;
 using UnityEngine.SceneManagement;
 
 public static class Program
@@ -47,7 +48,7 @@ public class Runner
 		EngineHost.LoadScene(scene);
 	}
 
-	/// <summary>One input line: "frames [name[=value]]...", "click obj", "hover obj", "mouse x y", "slide obj value" (drags a slider), "gamepad on|off", "state".</summary>
+	/// <summary>One input line: "frames [name[=value]]...", "click obj", "hover obj", "mouse x y", "slide obj value" (drags a slider), "gamepad on|off", "show", "state".</summary>
 	public void Execute(string line)
 	{
 		string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
@@ -57,8 +58,9 @@ public class Runner
 			case "click": PointerInput.Click(Find(words[1])); return;
 			case "hover": PointerInput.Hover(words.Length > 1 ? Find(words[1]) : null); return;
 			case "mouse": Input.SetMousePosition(new Vector3(float.Parse(words[1]), float.Parse(words[2]), 0)); return;
-			case "slide": Find(words[1]).GetComponent<UnityEngine.UI.Slider>().value = float.Parse(words[2]); return;
+			case "slide": Slide(Find(words[1]).GetComponent<UnityEngine.UI.Slider>(), float.Parse(words[2])); return;
 			case "gamepad": Gamepad.Plug(words[1] == "on"); return;
+			case "show": Show(); return;
 			case "state": Console.WriteLine(State()); return;
 		}
 		int frames = int.Parse(words[0]);
@@ -73,15 +75,44 @@ public class Runner
 		foreach (string line in lines) Execute(line);
 	}
 
+	/// <summary>Holds or lets go of axes, buttons and keys; with a gamepad in, its sticks ("leftStick=x,y") are held too, and its buttons pressed on the first frame.</summary>
 	static void Press(List<string> names, bool down)
 	{
 		foreach (string name in names)
 		{
 			int eq = name.IndexOf('=');
-			if (eq < 0) Input.SetHeld(name, down);
+			object control = Gamepad.current == null ? null : typeof(Gamepad).GetProperty(eq < 0 ? name : name.Substring(0, eq))?.GetValue(Gamepad.current);
+			if (control is ButtonControl button)
+			{
+				if (down) button.Press();
+			}
+			else if (control is StickControl stick)
+			{
+				string[] xy = name.Substring(eq + 1).Split(',');
+				stick.SetValue(down ? new Vector2(float.Parse(xy[0]), float.Parse(xy[1])) : Vector2.zero);
+			}
+			else if (eq < 0) Input.SetHeld(name, down);
 			else Input.SetAxis(name.Substring(0, eq), down ? float.Parse(name.Substring(eq + 1)) : 0);
 		}
 	}
+
+	/// <summary>A drag on the slider: only an active, interactable one moves.</summary>
+	static void Slide(UnityEngine.UI.Slider slider, float value)
+	{
+		if (slider.IsActive() && slider.interactable) slider.value = value;
+	}
+
+	/// <summary>What would be on screen: each active text component with text, one a line.</summary>
+	static void Show()
+	{
+		foreach (UnityEngine.UI.Graphic graphic in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Graphic>())
+		{
+			string text = graphic is TMPro.TMP_Text tmp ? tmp.text : (graphic as UnityEngine.UI.Text)?.text;
+			if (graphic.enabled && !string.IsNullOrEmpty(text)) Console.WriteLine($"[text] {PathOf(graphic.transform)}: {text.Replace("\n", "\\n")}");
+		}
+	}
+
+	static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 
 	/// <summary>The active scene object of that name (a path "Parent/Child" also works).</summary>
 	public static GameObject Find(string name)

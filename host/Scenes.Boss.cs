@@ -74,6 +74,7 @@ public static partial class Scenes
 		boss.changeDirectionTime = 2;
 		boss.segmentLerpDistance = 0.9f;
 		boss.layermask = LayerMask.GetMask("Default");
+		boss.deathEvent = "event:/Boss/Death";
 		boss.headPrefab = BossPart("Boss_1_head", typeof(Boss_1_head), typeof(Rigidbody), typeof(Animator));
 		// Not a damageable part: the hero's bullets and die pass it. Drag lets it come to rest once it stops
 		// steering (nothing here stops a body at a wall).

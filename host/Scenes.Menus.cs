@@ -21,7 +21,10 @@ public static partial class Scenes
 	static void BuildMenu()
 	{
 		Obj("Manager", null, typeof(Manager)).GetComponent<Manager>().isMainMenu = true;
-		Obj("MenuMusic", null, typeof(MenuMusicHandler));
+		var music = Obj("MenuMusic", null, typeof(MenuMusicHandler), typeof(FMODUnity.StudioEventEmitter)).GetComponent<FMODUnity.StudioEventEmitter>();
+		music.Event = "event:/Music/Menu";
+		music.PlayEvent = FMODUnity.EmitterGameEvent.ObjectStart;
+		music.StopEvent = FMODUnity.EmitterGameEvent.ObjectDestroy;
 
 		GameObject canvas = Obj("MenuCanvas", null, typeof(MenuHandler));
 		var menu = canvas.GetComponent<MenuHandler>();

@@ -2,6 +2,7 @@
 // trigger) and the Arena, a room whose Room_EnemyHandler opens its doors once its own enemies are gone.
 using AnimatorHelpers;
 using UnityEngine;
+using UnityEngine.Tilemaps;
 
 public static partial class Scenes
 {
@@ -49,14 +50,22 @@ public static partial class Scenes
 	static RandomSpriteContainer Weighted(string sprite, float probability) =>
 		new RandomSpriteContainer { sprite = Blank(sprite), probability = probability };
 
-	/// <summary>The start room's props.</summary>
+	/// <summary>The start room's floor tilemap and props.</summary>
 	static void StartRoomParts(Transform room)
 	{
+		// The floor, one tile a unit, ringed by its edge.
+		Tilemap floor = Obj("Floor", room, typeof(Tilemap)).GetComponent<Tilemap>();
+		for (int x = -(int)RoomHalfWidth; x < RoomHalfWidth; x++)
+			for (int y = -(int)RoomHalfHeight; y < RoomHalfHeight; y++)
+			{
+				bool edge = x == -RoomHalfWidth || x == RoomHalfWidth - 1 || y == -RoomHalfHeight || y == RoomHalfHeight - 1;
+				floor.SetTile(new Vector3Int(x, y, 0), Resources.Load<TileBase>(edge ? "Tiles/FloorEdge" : "Tiles/Floor"));
+			}
+
 		// Drawn over the hero while he stands above its foot, under him below it.
 		GameObject pillar = Obj("Pillar", room, typeof(SpriteRenderer), typeof(SpriteLayerSwapper));
 		pillar.transform.localPosition = new Vector3(0, 3, 0);
 		pillar.GetComponent<SpriteRenderer>().sprite = Blank("Pillar");
-		pillar.GetComponent<SpriteRenderer>().sortingOrder = 10;
 
 		GameObject torch = Obj("Torch", room, typeof(SpriteRenderer), typeof(Animator), typeof(AnimationDelayedStart));
 		torch.transform.localPosition = new Vector3(-3, 5, 0);

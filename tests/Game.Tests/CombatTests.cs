@@ -15,13 +15,13 @@ public class CombatTests : IDisposable
 	public void Dispose() => log?.Dispose();
 
 	/// <summary>
-	/// LevelTest grown from seed 34, the hero awake with his head. Next to the start room lies a room with all four
+	/// LevelTest grown from seed 39, the hero awake with his head. Next to the start room lies a room with all four
 	/// walking kinds of enemy, and next to it a turret hall (the test fails if the layout no longer holds them;
 	/// a turret hall next to the start room would not do: its turret is placed before the room is moved into place).
 	/// </summary>
 	Runner AwakeInLevel(out Room_Manager room, out Room_Manager turretRoom, int maxHealth = 4)
 	{
-		Runner run = Play.Scene("LevelTest", 34);
+		Runner run = Play.Scene("LevelTest", 39);
 		Manager.GetPlayer.maxHealth = maxHealth;
 		log = new Play.Log();
 		Play.Generated(run, "5 Horizontal=1", "40", "20 Horizontal=1", "20 Horizontal=-1");
@@ -29,14 +29,6 @@ public class CombatTests : IDisposable
 		turretRoom = room.adjacentRooms.Select(r => r.GetComponent<Room_Manager>())
 			.First(m => m && m.roomDepth == 2 && m.GetComponentInChildren<Enemy_Turret>(true));
 		return run;
-	}
-
-	/// <summary>Walks through the room's door (no walls stop him here) to its middle.</summary>
-	static void EnterRoom(Runner run, Room_Manager room)
-	{
-		Room_Door door = room.GetComponentsInChildren<Room_Door>().First(d => d.doorAttached);
-		Play.WalkTo(run, door.transform.position - Room_Manager.DirectionToVector(door.doorDirection) * 3);
-		Play.WalkTo(run, room.transform.position);
 	}
 
 	static MonoBehaviour NearestEnemy(Room_Manager room) => room.GetComponentsInChildren<MonoBehaviour>()
@@ -182,7 +174,7 @@ public class CombatTests : IDisposable
 		Player hero = Manager.GetPlayer;
 		Enemy_Hopper hopper = room.GetComponentInChildren<Enemy_Hopper>(true);
 		Vector3 hopperStart = hopper.transform.position;
-		EnterRoom(run, room);
+		Play.EnterRoom(run, room);
 		Assert.Equal(4, room.enemiesInRoom);
 		Assert.True((hopper.transform.position - hero.transform.position).magnitude < (hopperStart - hero.transform.position).magnitude);
 		for (int i = 0; i < 150 && room.enemiesInRoom > 0; i++) FightStep(run, room);
@@ -199,7 +191,7 @@ public class CombatTests : IDisposable
 		// The next room's turret fires down its middle until that room is clear.
 		Enemy_Turret turret = turretRoom.GetComponentInChildren<Enemy_Turret>();
 		int kills = PlayerPrefs.GetInt("Kills") + turretRoom.enemiesInRoom;
-		EnterRoom(run, turretRoom);
+		Play.EnterRoom(run, turretRoom);
 		int turretShots = 0;
 		var seen = new System.Collections.Generic.HashSet<Projectile>();
 		for (int i = 0; i < 150 && turretRoom.enemiesInRoom > 0; i++)
@@ -239,7 +231,7 @@ public class CombatTests : IDisposable
 		Player hero = Manager.GetPlayer;
 		Transform hearts = Manager.GetHealthUI.transform;
 		Assert.Equal(2, hearts.childCount);
-		EnterRoom(run, room);
+		Play.EnterRoom(run, room);
 
 		// Standing still, every hit knocks him back, and hits come at least invulnerabiltyTime apart.
 		Vector3 standing = hero.transform.position;
@@ -293,7 +285,7 @@ public class CombatTests : IDisposable
 		Assert.NotNull(head.transform.Find(effect.name + "(Clone)"));
 
 		// Hits on enemies charge it.
-		EnterRoom(run, room);
+		Play.EnterRoom(run, room);
 		for (int i = 0; i < 40 && !head.IsCharged && Counter.bullets.Count > 0; i++)
 		{
 			Aim(run, NearestEnemy(room).transform.position);

@@ -130,6 +130,30 @@ public class ItemMenuTests
 	}
 
 	[Fact]
+	public void AGamepadPausesClosesTheOptionsWalksAndAimsAShot()
+	{
+		Runner run = Level();
+		Player hero = Manager.GetPlayer;
+		run.Run("gamepad on", "1 startButton", "5", "click Options", "5");
+		Assert.Equal(0, Time.timeScale);
+		Assert.True(Manager.IngameMenu.optionsOpen);
+		run.Run("1 buttonEast", "5");
+		Assert.False(Manager.IngameMenu.optionsOpen);
+		run.Run("1 startButton", "5");
+		Assert.Equal(1, Time.timeScale);
+
+		Vector3 start = hero.transform.position;
+		run.Run("30 leftStick=1,0", "10");
+		Assert.True(hero.transform.position.x > start.x + 1);
+		Assert.Equal(start.y, hero.transform.position.y, 2);
+		run.Run("20 rightStick=0,1 Fire1");
+		Projectile[] shots = Object.FindObjectsOfType<Projectile>().Where(s => s.name == "Bullet(Clone)").ToArray();
+		Assert.NotEmpty(shots);
+		Assert.All(shots, s => Assert.True(s.GetComponent<Rigidbody>().velocity.y > 10 * Mathf.Abs(s.GetComponent<Rigidbody>().velocity.x)));
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
 	public void InventoryListsItemsAndShowsTheHoveredOne()
 	{
 		Runner run = Level();
@@ -152,7 +176,7 @@ public class ItemMenuTests
 	}
 
 	// From the start room, through its right door and the tunnel, into the room beyond (TeeLeft, x 12..30, y -3..11).
-	static void EnterRightRoom(Runner run) => run.Run("60 Horizontal=1", "24 Vertical=1", "30 Horizontal=1");
+	static void EnterRightRoom(Runner run) => Play.EnterRoom(run, Play.Rooms.Where(r => r.roomDepth == 1).OrderByDescending(r => r.transform.position.x).First());
 
 	// Map pixels for a world point: the map spans 40 world units per camera unit around the hero, y squeezed by 1.5.
 	static string MouseOnMap(Vector2 world)
@@ -199,8 +223,8 @@ public class ItemMenuTests
 
 		// Allowed again, a room never entered still is no destination.
 		Manager.AllowTeleport = true;
-		Assert.False(WorldGenManager.GetRoomAtPosition(new Vector2(-22, 7)).isRoomDiscovered);
-		run.Run(MouseOnMap(new Vector2(-22, 7)), "click MapImage", "60");
+		Room_Manager far = Play.Rooms.Where(r => !r.isRoomDiscovered).OrderBy(r => r.transform.position.magnitude).First();
+		run.Run(MouseOnMap(far.transform.position), "click MapImage", "60");
 		Assert.Equal(hero, Manager.GetPlayer.transform.position);
 		Assert.Empty(EngineHost.Errors);
 	}

@@ -43,14 +43,14 @@ public class PartsTests
 		Assert.False(steam);
 
 		Play.Generated(run, "1 Vertical=1", "30");
-		// The pillar (foot at y 3) draws under the hero below it and over him above it.
+		// The pillar (foot at y 3) draws under the hero (order 0) below it and over him above it.
 		SpriteRenderer pillar = Play.Get<SpriteRenderer>("StartRoom/Pillar");
-		Assert.Equal(6, pillar.sortingOrder);
+		Assert.Equal(-4, pillar.sortingOrder);
 		run.Run("30 Vertical=1");
 		Assert.True(Manager.GetPlayer.transform.position.y > 3);
-		Assert.Equal(14, pillar.sortingOrder);
+		Assert.Equal(4, pillar.sortingOrder);
 		run.Run("30 Vertical=-1");
-		Assert.Equal(6, pillar.sortingOrder);
+		Assert.Equal(-4, pillar.sortingOrder);
 
 		// SpriteSwapper: the spikes retract and come back.
 		var spikes = Play.Get<SpriteSwapper>("StartRoom/Spikes");
@@ -59,20 +59,20 @@ public class PartsTests
 		spikes.SwapSprite(false);
 		Assert.Equal("Spikes", spikes.GetComponent<SpriteRenderer>().sprite.name);
 
-		// The floor tile hands the tilemap one of its sprites; the flippable edge leaves the tile data alone.
-		var data = new TileData();
-		Resources.Load<RandomizedTile>("Tiles/Floor").GetTileData(Vector3Int.zero, new ITilemap(), ref data);
-		Assert.Contains(data.sprite.name, new[] { "FloorPlain", "FloorCracked", "FloorMoss" });
-		Resources.Load<FlippableTile>("Tiles/FloorEdge").GetTileData(Vector3Int.zero, new ITilemap(), ref data);
-		Assert.StartsWith("Floor", data.sprite.name);
-		Assert.NotEqual("FloorEdge", data.sprite.name);
+		// The start room's tilemap: each floor cell got one of the floor tile's sprites; the flippable edge left the tile data empty.
+		Tilemap floor = Play.Get<Tilemap>("StartRoom/Floor");
+		var sprites = Enumerable.Range(-7, 14).SelectMany(x => Enumerable.Range(-5, 10).Select(y => floor.GetSprite(new Vector3Int(x, y, 0)).name)).ToList();
+		Assert.Equal(new[] { "FloorCracked", "FloorMoss", "FloorPlain" }, sprites.Distinct().OrderBy(s => s));
+		Assert.True(sprites.Count(s => s == "FloorPlain") > sprites.Count(s => s == "FloorMoss"));
+		Assert.Null(floor.GetSprite(new Vector3Int(-8, 0, 0)));
 		Assert.Empty(EngineHost.Errors);
 	}
 
 	[Fact]
 	public void StartRoomAndArenaTriggersHurtPlayMusicAndOpenTheArenaOnceItsEnemiesAreGone()
 	{
-		Runner run = Level();
+		// Seed 39 places an Arena.
+		Runner run = Level(39);
 		Player hero = Manager.GetPlayer;
 		GameObject crosshair = Play.Get<CrosshairHandler>("Manager/CrosshairHandler").crosshair;
 		run.Run("mouse 300 200", "1 Fire1");
@@ -105,9 +105,9 @@ public class PartsTests
 		Transform handler = arena.transform.Find("EnemyHandler");
 		GameObject chaser = handler.GetChild(0).gameObject;
 		ParticleSystem knives = hero.GetComponentInChildren<KnifeUltimate>().GetComponent<ParticleSystem>();
-		knives.AddCollisionEvent(chaser, chaser.transform.position);
-		knives.AddCollisionEvent(chaser, chaser.transform.position);
-		knives.AddCollisionEvent(doors[0].gameObject, doors[0].transform.position);
+		knives.AddCollisionEvent(chaser);
+		knives.AddCollisionEvent(chaser);
+		knives.AddCollisionEvent(doors[0].gameObject);
 		Assert.Equal(1, chaser.GetComponent<Damageable>().health);
 
 		// Pushed into the pit, the handler's only enemy is gone and the doors open.

@@ -43,6 +43,15 @@ public static class Play
 		}
 	}
 
+	/// <summary>Walks through the room's door nearest the hero (no walls stop him here) to its middle.</summary>
+	public static void EnterRoom(Runner run, Room_Manager room)
+	{
+		Vector3 hero = Manager.GetPlayer.transform.position;
+		Room_Door door = room.GetComponentsInChildren<Room_Door>().Where(d => d.doorAttached).OrderBy(d => (d.transform.position - hero).sqrMagnitude).First();
+		WalkTo(run, door.transform.position - Room_Manager.DirectionToVector(door.doorDirection) * 3);
+		WalkTo(run, room.transform.position);
+	}
+
 	public static T Get<T>(string name) => Runner.Find(name).GetComponent<T>();
 
 	/// <summary>A parameter of the camera's music event.</summary>

@@ -24,20 +24,28 @@ namespace UnityEngine
         [NonSerialized] Dictionary<string, object> parameters = new Dictionary<string, object>();
 
         public float speed { get; set; } = 1f;
-        public AnimatorUpdateMode updateMode { get; set; }
 
         public void AddEvent(string state, float time, string method, int intArg = 0) =>
             events.Add(new StateEvent { state = state, time = time, method = method, intArg = intArg });
         public void AddBehaviour(string state, StateMachineBehaviour behaviour) =>
             behaviours.Add(new StateBehaviour { state = state, behaviour = behaviour });
 
-        /// <summary>Makes the state current and restarts it (exit/enter callbacks of StateMachineBehaviours).</summary>
-        public void Play(string stateName) => Play(stateName, -1, 0f);
-        public void Play(string stateName, int layer, float normalizedTime = 0f)
+        /// <summary>
+        /// Makes the state current from its start (exit/enter callbacks of StateMachineBehaviours); with no
+        /// time given, a state already playing is left alone.
+        /// </summary>
+        public void Play(string stateName) => Play(stateName, -1);
+        public void Play(string stateName, int layer, float normalizedTime = float.NegativeInfinity)
         {
+            string state = stateName.StartsWith("Base Layer.") ? stateName.Substring(11) : stateName;
+            if (float.IsNegativeInfinity(normalizedTime))
+            {
+                if (state == current) return;
+                normalizedTime = 0;
+            }
             bool live = !gameObject.isAsset && isActiveAndEnabled;
             if (current != null && live) Notify(current, false);
-            current = stateName.StartsWith("Base Layer.") ? stateName.Substring(11) : stateName;
+            current = state;
             stateTime = normalizedTime;
             firedUpTo = normalizedTime > 0 ? normalizedTime : -1f;
             entries++;
@@ -51,7 +59,7 @@ namespace UnityEngine
                 Engine.Guard(() => { if (enter) b.behaviour.OnStateEnter(this, info, 0); else b.behaviour.OnStateExit(this, info, 0); return null; });
         }
 
-        AnimatorStateInfo Info(string state) => new AnimatorStateInfo(state, stateTime);
+        AnimatorStateInfo Info(string state) => new AnimatorStateInfo(state);
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => Info(current ?? "");
 
         /// <summary>Advances the state clock and sends the events it passes to the object (SendMessage).</summary>
@@ -69,7 +77,7 @@ namespace UnityEngine
             if (entries == entry) firedUpTo = Math.Max(firedUpTo, stateTime);
         }
 
-        internal override void EngineEnabled() { if (defaultState != null) Play(defaultState); }
+        internal override void EngineEnabled() { if (defaultState != null) Play(defaultState, -1, 0f); }
 
         public void SetBool(string name, bool value) => parameters[name] = value;
         public void SetFloat(string name, float value) => parameters[name] = value;
@@ -79,14 +87,10 @@ namespace UnityEngine
         public int GetInteger(string name) => parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
     }
 
-    public enum AnimatorUpdateMode { Normal, UnscaledTime = 2 }
-
     public struct AnimatorStateInfo
     {
         readonly string m_Name;
-        internal AnimatorStateInfo(string name, float time) { m_Name = name; normalizedTime = time; }
-        /// <summary>State time over a one second clip.</summary>
-        public float normalizedTime { get; }
+        internal AnimatorStateInfo(string name) { m_Name = name; }
         public bool IsName(string name) => name == m_Name || name == "Base Layer." + m_Name;
     }
 

@@ -180,7 +180,8 @@ namespace UnityEngine
                 any = false;
                 foreach (var b in toStart.ToList())
                 {
-                    if (b.destroyed) { toStart.Remove(b); continue; }
+                    // An object already being destroyed gets no Start.
+                    if (b.destroyed || toDestroy.Contains(b.gameObject)) { toStart.Remove(b); continue; }
                     if (!Live(b)) continue;
                     toStart.Remove(b);
                     b.started = true;
@@ -199,7 +200,7 @@ namespace UnityEngine
         internal static void TickAnimators()
         {
             foreach (var c in components.ToList())
-                if (c is Animator a && Live(a)) a.Advance(a.updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime);
+                if (c is Animator a && Live(a)) a.Advance(Time.deltaTime);
         }
 
         internal static void Tick(float dt)

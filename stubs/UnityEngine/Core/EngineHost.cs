@@ -14,8 +14,6 @@ namespace UnityEngine
         public static bool QuitRequested { get; internal set; }
         /// <summary>Exceptions thrown by script callbacks (the engine logs them and goes on); also written to standard error.</summary>
         public static IReadOnlyList<Exception> Errors => errors;
-        /// <summary>File PlayerPrefs.Save() writes and the first use reads (default PlayerPrefs.txt in the working folder).</summary>
-        public static string PlayerPrefsFile { get; set; } = "PlayerPrefs.txt";
 
         /// <summary>Clears every static state of the stand-in (not the PlayerPrefs file).</summary>
         public static void Reset()

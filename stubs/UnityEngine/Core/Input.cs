@@ -6,7 +6,7 @@ namespace UnityEngine
     public static class Input
     {
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        static readonly HashSet<string> held = new HashSet<string>(), heldThisFrame = new HashSet<string>(), down = new HashSet<string>(), up = new HashSet<string>();
+        static readonly HashSet<string> held = new HashSet<string>(), heldThisFrame = new HashSet<string>(), down = new HashSet<string>();
 
         public static Vector3 mousePosition { get; private set; }
 
@@ -20,19 +20,18 @@ namespace UnityEngine
         public static void SetHeld(string nameOrKey, bool isHeld) { if (isHeld) held.Add(nameOrKey); else held.Remove(nameOrKey); }
         public static void SetMousePosition(Vector3 position) => mousePosition = position;
 
-        /// <summary>At frame start: keys held now but not last frame went down, the others went up.</summary>
+        /// <summary>At frame start: keys held now but not last frame went down.</summary>
         internal static void BeginFrame()
         {
-            down.Clear(); up.Clear();
+            down.Clear();
             foreach (var k in held) if (!heldThisFrame.Contains(k)) down.Add(k);
-            foreach (var k in heldThisFrame) if (!held.Contains(k)) up.Add(k);
             heldThisFrame.Clear();
             heldThisFrame.UnionWith(held);
         }
 
         internal static void Reset()
         {
-            axes.Clear(); held.Clear(); heldThisFrame.Clear(); down.Clear(); up.Clear();
+            axes.Clear(); held.Clear(); heldThisFrame.Clear(); down.Clear();
             mousePosition = default;
         }
     }

@@ -6,9 +6,8 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine);
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-        public Coroutine StartCoroutine(string methodName, object value) =>
-            Coroutines.Start(this, Engine.Call(this, methodName, value, value != null) as IEnumerator);
+        public Coroutine StartCoroutine(string methodName) =>
+            Coroutines.Start(this, Engine.Call(this, methodName) as IEnumerator);
 
         public void Invoke(string methodName, float time) => Coroutines.Invoke(this, methodName, time);
 

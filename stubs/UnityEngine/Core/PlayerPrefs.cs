@@ -8,6 +8,7 @@ namespace UnityEngine
 {
     public static class PlayerPrefs
     {
+        const string FileName = "PlayerPrefs.txt";
         static Dictionary<string, object> s_Values;
 
         // One line per key: kind (i, f or s), tab, key, tab, value; tabs, newlines and backslashes escaped.
@@ -17,8 +18,8 @@ namespace UnityEngine
             {
                 if (s_Values != null) return s_Values;
                 s_Values = new Dictionary<string, object>();
-                if (File.Exists(EngineHost.PlayerPrefsFile))
-                    foreach (var line in File.ReadAllLines(EngineHost.PlayerPrefsFile))
+                if (File.Exists(FileName))
+                    foreach (var line in File.ReadAllLines(FileName))
                     {
                         var p = line.Split('\t');
                         if (p.Length != 3) continue;
@@ -36,7 +37,7 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
 
-        public static void Save() => File.WriteAllLines(EngineHost.PlayerPrefsFile, Values.Select(kv =>
+        public static void Save() => File.WriteAllLines(FileName, Values.Select(kv =>
             (kv.Value is int ? "i" : kv.Value is float ? "f" : "s") + "\t" + Escape(kv.Key) + "\t"
             + Escape(kv.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : System.Convert.ToString(kv.Value, CultureInfo.InvariantCulture))));
 

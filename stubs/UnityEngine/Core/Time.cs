@@ -11,7 +11,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; } = Step;
         public static float time => (float)scaled;
         public static int frameCount { get; private set; }
-        public static float fixedDeltaTime { get; set; } = Step;
         public static float timeScale { get => s_TimeScale; set => s_TimeScale = value < 0 ? 0 : value; }
 
         internal static void BeginFrame()
@@ -29,7 +28,6 @@ namespace UnityEngine
             s_TimeScale = 1f;
             deltaTime = unscaledDeltaTime = Step;
             frameCount = 0;
-            fixedDeltaTime = Step;
         }
     }
 }

@@ -18,7 +18,7 @@ namespace FMOD.Studio
         internal sealed class State
         {
             public string path;
-            public bool started, released;
+            public bool released;
             public readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
         }
 
@@ -28,8 +28,8 @@ namespace FMOD.Studio
 
         bool Valid => state != null && !state.released;
 
-        public RESULT start() { if (!Valid) return RESULT.ERR_INVALID_HANDLE; state.started = true; return RESULT.OK; }
-        public RESULT stop(STOP_MODE mode) { if (!Valid) return RESULT.ERR_INVALID_HANDLE; state.started = false; return RESULT.OK; }
+        public RESULT start() => Valid ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
+        public RESULT stop(STOP_MODE mode) => Valid ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
         public RESULT release() { if (!Valid) return RESULT.ERR_INVALID_HANDLE; state.released = true; return RESULT.OK; }
 
         public RESULT setParameterValue(string name, float value)

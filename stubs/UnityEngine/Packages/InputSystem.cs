@@ -23,17 +23,10 @@ namespace UnityEngine.Experimental.Input
         public ButtonControl selectButton { get; } = new ButtonControl();
         public ButtonControl startButton { get; } = new ButtonControl();
 
-        // Rumble as last set, for the host to read.
-        public float lowFrequencyMotorSpeed { get; private set; }
-        public float highFrequencyMotorSpeed { get; private set; }
+        // No device: rumble does nothing.
+        public void SetMotorSpeeds(float lowFrequency, float highFrequency) { }
 
-        public void SetMotorSpeeds(float lowFrequency, float highFrequency)
-        {
-            lowFrequencyMotorSpeed = lowFrequency;
-            highFrequencyMotorSpeed = highFrequency;
-        }
-
-        public void ResetHaptics() => SetMotorSpeeds(0, 0);
+        public void ResetHaptics() { }
     }
 }
 
@@ -54,5 +47,8 @@ namespace UnityEngine.Experimental.Input.Controls
         int pressedFrame = -1;
 
         public bool wasJustPressed => pressedFrame == Time.frameCount;
+
+        // Host: pressed on the next frame.
+        public void Press() => pressedFrame = Time.frameCount + 1;
     }
 }

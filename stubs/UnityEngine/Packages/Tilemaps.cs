@@ -1,6 +1,23 @@
-// Stand-in for UnityEngine.Tilemaps tile assets: Tile hands its sprite and color to the tilemap asking.
+// Stand-in for UnityEngine.Tilemaps: a tilemap keeping the sprite its tiles hand it per cell; Tile hands its sprite and color to the tilemap asking.
+using System.Collections.Generic;
+
 namespace UnityEngine.Tilemaps
 {
+    public class Tilemap : Behaviour
+    {
+        readonly Dictionary<Vector3Int, Sprite> sprites = new Dictionary<Vector3Int, Sprite>();
+
+        /// <summary>Puts the tile in the cell: the tile fills in its data, and the cell keeps the sprite.</summary>
+        public void SetTile(Vector3Int position, TileBase tile)
+        {
+            var tileData = new TileData();
+            tile.GetTileData(position, new ITilemap(), ref tileData);
+            sprites[position] = tileData.sprite;
+        }
+
+        public Sprite GetSprite(Vector3Int position) => sprites.TryGetValue(position, out var sprite) ? sprite : null;
+    }
+
     public abstract class TileBase : ScriptableObject
     {
         public virtual void RefreshTile(Vector3Int position, ITilemap tilemap) => tilemap.RefreshTile(position);

@@ -4,8 +4,6 @@ namespace UnityEngine
     public class Joint : Component
     {
         public Rigidbody connectedBody;
-        /// <summary>In this object's local space.</summary>
-        public Vector3 anchor;
         /// <summary>In the connected body's local space.</summary>
         public Vector3 connectedAnchor;
 
@@ -22,9 +20,7 @@ namespace UnityEngine
             var other = connectedBody;
             if (!other || spring <= 0f) return;
             var body = GetComponent<Rigidbody>();
-            var target = other.transform.TransformPoint(connectedAnchor);
-            var offset = transform.rotation * Vector3.Scale(anchor, transform.lossyScale);
-            transform.position = target - offset;
+            transform.position = other.transform.TransformPoint(connectedAnchor);
             if (body) body.velocity = other.velocity;
         }
     }

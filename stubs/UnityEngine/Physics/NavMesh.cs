@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AI (NavMesh, NavMeshAgent, NavMeshHit): agents walk straight to their destination; every point is on the mesh.
+// Stand-in for UnityEngine.AI (NavMesh, NavMeshAgent, NavMeshHit): agents walk straight to their destination on the level's plane; every point is on the mesh.
 using System;
 
 namespace UnityEngine.AI
@@ -6,10 +6,6 @@ namespace UnityEngine.AI
     public struct NavMeshHit
     {
         public Vector3 position { get; set; }
-        public Vector3 normal { get; set; }
-        public float distance { get; set; }
-        public int mask { get; set; }
-        public bool hit { get; set; }
     }
 
     public static class NavMesh
@@ -19,7 +15,7 @@ namespace UnityEngine.AI
         /// <summary>Every point counts as on the mesh: the answer is the sampled point itself.</summary>
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
-            hit = new NavMeshHit { position = sourcePosition, normal = Vector3.up, distance = 0f, mask = areaMask, hit = true };
+            hit = new NavMeshHit { position = sourcePosition };
             return true;
         }
     }
@@ -27,20 +23,16 @@ namespace UnityEngine.AI
     public sealed class NavMeshAgent : Behaviour
     {
         public float speed = 3.5f;
-        public float stoppingDistance;
-        public bool updatePosition = true;
         public bool updateRotation = true;
         public bool updateUpAxis = true;
-        public bool isStopped;
 
         [NonSerialized] Vector3 m_Destination;
         [NonSerialized] bool m_HasPath;
-        [NonSerialized] Vector3 m_Velocity;
 
         public bool isOnNavMesh => enabled && gameObject.activeInHierarchy;
 
         /// <summary>Disabling or deactivating the agent drops its path, as in the engine.</summary>
-        internal override void EngineDisabled() => ResetPath();
+        internal override void EngineDisabled() => m_HasPath = false;
 
         public bool SetDestination(Vector3 target)
         {
@@ -50,24 +42,15 @@ namespace UnityEngine.AI
             return true;
         }
 
-        public void ResetPath() { m_HasPath = false; m_Velocity = Vector3.zero; }
-
-        /// <summary>Moves straight toward the destination at speed, stopping on it (or within stoppingDistance).</summary>
+        /// <summary>Moves straight toward the destination at speed, stopping on it; the mesh is the level's plane, so z stays.</summary>
         internal override void EngineTick(float dt)
         {
-            if (!m_HasPath || isStopped) { m_Velocity = Vector3.zero; return; }
+            if (!m_HasPath) return;
             var to = m_Destination - transform.position;
+            to.z = 0;
             var distance = to.magnitude;
-            var step = speed * dt;
-            if (distance <= Mathf.Max(stoppingDistance, 1e-4f)) { m_Velocity = Vector3.zero; return; }
-            if (distance <= step + stoppingDistance)
-            {
-                if (updatePosition) transform.position = m_Destination - to / distance * stoppingDistance;
-                m_Velocity = Vector3.zero;
-                return;
-            }
-            m_Velocity = to / distance * speed;
-            if (updatePosition) transform.position += m_Velocity * dt;
+            if (distance <= 1e-4f) return;
+            transform.position += distance <= speed * dt ? to : to / distance * speed * dt;
         }
     }
 }

@@ -5,13 +5,9 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     public enum ParticleSystemStopBehavior { StopEmitting = 1 }
-    public enum ParticleSystemStopAction { None = 0, Disable = 1, Destroy = 2, Callback = 3 }
+    public enum ParticleSystemStopAction { None = 0, Destroy = 2 }
 
-    public struct ParticleCollisionEvent
-    {
-        public Vector3 intersection { get; internal set; }
-        public Component colliderComponent { get; internal set; }
-    }
+    public struct ParticleCollisionEvent { }
 
     public sealed class ParticleSystem : Component
     {
@@ -79,12 +75,7 @@ namespace UnityEngine
             m_Playing = false;
             m_Paused = false;
             m_Time = 0f;
-            switch (stopAction)
-            {
-                case ParticleSystemStopAction.Destroy: Destroy(gameObject); break;
-                case ParticleSystemStopAction.Disable: gameObject.SetActive(false); break;
-                case ParticleSystemStopAction.Callback: gameObject.Message("OnParticleSystemStopped", null); break;
-            }
+            if (stopAction == ParticleSystemStopAction.Destroy) Destroy(gameObject);
         }
 
         /// <summary>Advances the play time; a non-looping system stops once its duration has passed.</summary>
@@ -101,11 +92,11 @@ namespace UnityEngine
         /// Host/test hook standing in for a particle hitting target: queues the event, then sends OnParticleCollision
         /// to this system's object (argument: target) and to target (argument: this system's object), as the engine does.
         /// </summary>
-        public void AddCollisionEvent(GameObject target, Vector3 intersection)
+        public void AddCollisionEvent(GameObject target)
         {
             m_Collisions ??= new Dictionary<GameObject, List<ParticleCollisionEvent>>(ReferenceComparer.Instance);
             if (!m_Collisions.TryGetValue(target, out var list)) m_Collisions[target] = list = new List<ParticleCollisionEvent>();
-            list.Add(new ParticleCollisionEvent { intersection = intersection, colliderComponent = target.GetComponent<Collider>() });
+            list.Add(new ParticleCollisionEvent());
             try
             {
                 gameObject.Message("OnParticleCollision", target);

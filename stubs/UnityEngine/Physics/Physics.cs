@@ -21,16 +21,8 @@ namespace UnityEngine
     {
         public Collider collider { get; }
         public GameObject gameObject => collider.gameObject;
-        public Rigidbody rigidbody { get; }
-        /// <summary>The other body's velocity relative to this one.</summary>
-        public Vector3 relativeVelocity { get; }
 
-        internal Collision(Collider other, Collider self)
-        {
-            collider = other;
-            rigidbody = other.attachedRigidbody;
-            relativeVelocity = (rigidbody ? rigidbody.velocity : Vector3.zero) - (self.attachedRigidbody is { } r && r ? r.velocity : Vector3.zero);
-        }
+        internal Collision(Collider other) => collider = other;
     }
 
     public static class Physics
@@ -41,20 +33,18 @@ namespace UnityEngine
 
         static readonly Vector3 DefaultGravity = new Vector3(0f, -9.81f, 0f);
         public static Vector3 gravity = DefaultGravity;
-        public static bool queriesHitTriggers = true;
 
         static readonly ContactTracker<Collider> contacts = new ContactTracker<Collider>(Send);
 
         internal static void ResetState()
         {
             gravity = DefaultGravity;
-            queriesHitTriggers = true;
             contacts.Clear();
             LayerMask.ResetState();
             Physics2D.ResetState();
         }
 
-        /// <summary>One physics step: move the bodies, let joints hold theirs, then send the contact messages (3D and 2D).</summary>
+        /// <summary>One physics step: move the bodies, let joints hold theirs, then send the contact messages.</summary>
         internal static void Simulate(float dt)
         {
             var objects = GameObject.SceneObjects.Where(o => o.activeInHierarchy).ToList();
@@ -67,7 +57,6 @@ namespace UnityEngine
 
             var colliders = objects.SelectMany(o => o.GetComponents<Collider>()).Where(c => c.Live).ToList();
             contacts.Step(colliders, c => c.bounds, c => c.attachedRigidbody, c => c.isTrigger);
-            Physics2D.Simulate(objects);
         }
 
         static void Send(Collider a, Collider b, bool trigger, string phase)
@@ -79,8 +68,8 @@ namespace UnityEngine
             }
             else
             {
-                a.gameObject.Message("OnCollision" + phase, new Collision(b, a));
-                b.gameObject.Message("OnCollision" + phase, new Collision(a, b));
+                a.gameObject.Message("OnCollision" + phase, new Collision(b));
+                b.gameObject.Message("OnCollision" + phase, new Collision(a));
             }
         }
 
@@ -88,7 +77,7 @@ namespace UnityEngine
 
         static IEnumerable<Collider> Candidates(int layerMask, QueryTriggerInteraction q)
         {
-            var hitTriggers = q == QueryTriggerInteraction.Collide || (q == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
+            var hitTriggers = q != QueryTriggerInteraction.Ignore;
             return GameObject.SceneObjects.Where(o => o.activeInHierarchy && (layerMask & (1 << o.layer)) != 0)
                 .SelectMany(o => o.GetComponents<Collider>())
                 .Where(c => c.Live && (hitTriggers || !c.isTrigger));

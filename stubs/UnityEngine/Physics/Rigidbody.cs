@@ -13,7 +13,6 @@ namespace UnityEngine
         public float mass = 1f;
         public float drag;
         public bool useGravity = true;
-        public bool isKinematic;
         /// <summary>Frozen position axes: the body's velocity never moves it along them.</summary>
         public RigidbodyConstraints constraints;
 
@@ -48,7 +47,6 @@ namespace UnityEngine
 
         internal void Step(float dt)
         {
-            if (isKinematic) { m_Acceleration = Vector3.zero; return; }
             m_Velocity += m_Acceleration * dt;
             m_Acceleration = Vector3.zero;
             if (useGravity) m_Velocity += Physics.gravity * dt;
@@ -63,7 +61,6 @@ namespace UnityEngine
         public float mass = 1f;
         public float drag;
         public float gravityScale = 1f;
-        public bool isKinematic;
 
         [NonSerialized] Vector2 m_Velocity;
         [NonSerialized] Vector2 m_Acceleration;
@@ -76,7 +73,6 @@ namespace UnityEngine
 
         internal void Step(float dt)
         {
-            if (isKinematic) { m_Acceleration = Vector2.zero; return; }
             m_Velocity += (m_Acceleration + Physics2D.gravity * gravityScale) * dt;
             m_Acceleration = Vector2.zero;
             m_Velocity *= Mathf.Max(0f, 1f - drag * dt);

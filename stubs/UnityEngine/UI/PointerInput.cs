@@ -11,22 +11,19 @@ namespace UnityEngine.EventSystems
         public static GameObject Hovered { get; private set; }
         public static GameObject Selected { get; internal set; }
 
-        // Pointer over go (entering it and its parents), then down, up and click as the engine sends them:
+        // Pointer over go (entering it and its parents), then down and click as the engine sends them:
         // each goes to the first object from go up its parents that handles it. Clicking away from the
         // selected object deselects it; Selectable.OnPointerDown selects its own object.
         public static void Click(GameObject go)
         {
             if (go == null || !go.activeInHierarchy) return;
             if (Hovered != go) Hover(go);
-            Vector2 mouse = Input.mousePosition;
-            var data = new PointerEventData { position = mouse, pressPosition = mouse };
+            var data = new PointerEventData { pressPosition = Input.mousePosition };
 
             if (Target<Selectable>(go) != Selected) Selected = null;
             GameObject press = Target<IPointerDownHandler>(go);
             Send<IPointerDownHandler>(press, h => h.OnPointerDown(data));
             if (press == null) press = Target<IPointerClickHandler>(go);
-            data.pointerPress = press;
-            Send<IPointerUpHandler>(press, h => h.OnPointerUp(data));
             if (press != null && Target<IPointerClickHandler>(go) == press)
                 Send<IPointerClickHandler>(press, h => h.OnPointerClick(data));
         }
@@ -36,7 +33,7 @@ namespace UnityEngine.EventSystems
         {
             List<GameObject> before = Chain(Hovered), after = Chain(go);
             Hovered = go;
-            var data = new PointerEventData { position = Input.mousePosition };
+            var data = new PointerEventData();
             foreach (var o in before)
                 if (!after.Contains(o)) Send<IPointerExitHandler>(o, h => h.OnPointerExit(data));
             foreach (var o in after)

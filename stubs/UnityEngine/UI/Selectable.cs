@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerEnterHandler, IPointerExitHandler
     {
         public enum Transition { None, ColorTint }
 
@@ -36,7 +36,6 @@ namespace UnityEngine.UI
             if (interactable) Select();
         }
 
-        public virtual void OnPointerUp(PointerEventData eventData) { }
         public virtual void OnPointerEnter(PointerEventData eventData) => pointerInside = true;
         public virtual void OnPointerExit(PointerEventData eventData) => pointerInside = false;
 
