@@ -6,10 +6,10 @@ using Xunit;
 /// <summary>Tiles, sprites and small behaviours (jobs 19 and 20), where LevelTest places them.</summary>
 public class PartsTests
 {
-	/// <summary>Runs frames until the level is built and the hero freed (a touch of input then wakes him).</summary>
-	static Runner Level(int seed = 1)
+	/// <summary>Runs frames until the level (seed 39, which places an Arena) is built and the hero freed (a touch of input then wakes him).</summary>
+	static Runner Level()
 	{
-		return Play.Generated(Play.Scene("LevelTest", seed), "1 Horizontal=1", "30");
+		return Play.Generated(Play.Scene("LevelTest", 39), "1 Horizontal=1", "30");
 	}
 
 	[Fact]
@@ -71,8 +71,7 @@ public class PartsTests
 	[Fact]
 	public void StartRoomAndArenaTriggersHurtPlayMusicAndOpenTheArenaOnceItsEnemiesAreGone()
 	{
-		// Seed 39 places an Arena.
-		Runner run = Level(39);
+		Runner run = Level();
 		Player hero = Manager.GetPlayer;
 		GameObject crosshair = Play.Get<CrosshairHandler>("Manager/CrosshairHandler").crosshair;
 		run.Run("mouse 300 200", "1 Fire1");

@@ -34,7 +34,7 @@ namespace UnityEngine
         static readonly Vector3 DefaultGravity = new Vector3(0f, -9.81f, 0f);
         public static Vector3 gravity = DefaultGravity;
 
-        static readonly ContactTracker<Collider> contacts = new ContactTracker<Collider>(Send);
+        static readonly ContactTracker contacts = new ContactTracker(Send);
 
         internal static void ResetState()
         {
@@ -56,7 +56,7 @@ namespace UnityEngine
                 foreach (var rb in o.GetComponents<Rigidbody2D>()) if (!rb.destroyed) rb.Step(dt);
 
             var colliders = objects.SelectMany(o => o.GetComponents<Collider>()).Where(c => c.Live).ToList();
-            contacts.Step(colliders, c => c.bounds, c => c.attachedRigidbody, c => c.isTrigger);
+            contacts.Step(colliders);
         }
 
         static void Send(Collider a, Collider b, bool trigger, string phase)
@@ -171,22 +171,22 @@ namespace UnityEngine
     }
 
     /// <summary>Remembers which collider pairs touch and sends Enter on a new pair, Stay while it lasts, Exit once when it ends.</summary>
-    sealed class ContactTracker<TCollider> where TCollider : Component
+    sealed class ContactTracker
     {
-        readonly Action<TCollider, TCollider, bool, string> send;
-        Dictionary<(object, object), (TCollider a, TCollider b, bool trigger)> touching = NewMap();
+        readonly Action<Collider, Collider, bool, string> send;
+        Dictionary<(object, object), (Collider a, Collider b, bool trigger)> touching = NewMap();
 
-        internal ContactTracker(Action<TCollider, TCollider, bool, string> send) => this.send = send;
+        internal ContactTracker(Action<Collider, Collider, bool, string> send) => this.send = send;
 
         internal void Clear() => touching = NewMap();
 
-        static Dictionary<(object, object), (TCollider, TCollider, bool)> NewMap() => new(new PairComparer());
+        static Dictionary<(object, object), (Collider, Collider, bool)> NewMap() => new(new PairComparer());
 
         /// <summary>Tests every live collider with a body against every other live collider (not of the same body).</summary>
-        internal void Step(List<TCollider> colliders, Func<TCollider, Bounds> bounds, Func<TCollider, Component> body, Func<TCollider, bool> isTrigger)
+        internal void Step(List<Collider> colliders)
         {
-            var boxes = colliders.Select(bounds).ToList();
-            var bodies = colliders.Select(c => body(c)).ToList();
+            var boxes = colliders.Select(c => c.bounds).ToList();
+            var bodies = colliders.Select(c => c.attachedRigidbody).ToList();
             var now = NewMap();
             for (var i = 0; i < colliders.Count; i++)
             {
@@ -195,8 +195,8 @@ namespace UnityEngine
                 {
                     if (i == j || (bodies[j] is not null && j < i) || ReferenceEquals(bodies[i], bodies[j])) continue;
                     if (!boxes[i].Intersects(boxes[j])) continue;
-                    TCollider a = colliders[i], b = colliders[j];
-                    now[(a, b)] = touching.TryGetValue((a, b), out var old) ? old : (a, b, isTrigger(a) || isTrigger(b));
+                    Collider a = colliders[i], b = colliders[j];
+                    now[(a, b)] = touching.TryGetValue((a, b), out var old) ? old : (a, b, a.isTrigger || b.isTrigger);
                 }
             }
             var previous = touching;

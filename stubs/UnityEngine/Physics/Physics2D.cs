@@ -5,8 +5,6 @@ namespace UnityEngine
 {
     public class Collider2D : Component
     {
-        bool m_Enabled = true;
-
         /// <summary>The world box in x/y (z is the object's), scaled by the lossy scale.</summary>
         public Bounds bounds
         {
@@ -21,7 +19,7 @@ namespace UnityEngine
 
         internal virtual Vector2 LocalSize => Vector2.zero;
 
-        internal bool Live => m_Enabled && !destroyed && gameObject.activeInHierarchy && !gameObject.isAsset;
+        internal bool Live => !destroyed && gameObject.activeInHierarchy && !gameObject.isAsset;
     }
 
     public sealed class BoxCollider2D : Collider2D
