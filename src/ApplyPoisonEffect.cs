@@ -74,14 +74,14 @@ public class ApplyPoisonEffect : MonoBehaviour, IDiceEffect
         // Adds a single charge however many enemies were poisoned.
         if (hitEnemy) Manager.GetPlayer.currentHead.AddCharge(1);
 
-        if (particles)
+        if (particles && instigator)
             Instantiate(particles, instigator.transform.position, Quaternion.identity);
         if (rendererFound)
         {
             // Holds the tint for half a second, then restores the colour saved before the fade.
             yield return new WaitForSeconds(.5f);
-            var renderer = instigator.GetComponent<SpriteRenderer>();
-            renderer.color = c;
+            if (instigator)
+                instigator.GetComponent<SpriteRenderer>().color = c;
         }
 
         Destroy(gameObject);

@@ -54,7 +54,7 @@ public class Boss_1_segment_loose_script : MonoBehaviour, IMovable, IDamageable
 	protected void LateUpdate()
 	{
 		transform.position = new Vector3(transform.position.x, transform.position.y, 0);
-		transform.localEulerAngles = new Vector3(transform.localEulerAngles.x , transform.localEulerAngles.y , 0);
+		transform.localEulerAngles = new Vector3(0, 0, transform.localEulerAngles.z);
 	}
 
 	void checkChangeDirr()

@@ -45,7 +45,7 @@ public class Damageable : MonoBehaviour, IDamageable
         // window.
         if(!invulnerable || damageType != DamageType.Normal)
         {
-            colorAnimator.FlashColor(Color.red);
+            if (colorAnimator) colorAnimator.FlashColor(Color.red);
             StartCoroutine(TriggerInvulnerability(0.2f));
 
             health -= amount;
@@ -75,7 +75,7 @@ public class Damageable : MonoBehaviour, IDamageable
                 // dotTick starts at 0; later ticks come every second.
                 dotTick = 1;
 
-                colorAnimator.FlashColor(dotColor);
+                if (colorAnimator) colorAnimator.FlashColor(dotColor);
                 DealDamage(1, gameObject, DamageType.DoT);
             }
         }

@@ -117,10 +117,11 @@ public class Enemy_Tack : MonoBehaviour, IEnemy
             //If time until next attack is 0, attack
             currentTimeUntilNextAttack -= Time.deltaTime;
             // Replaying "Detect" every frame while the timer is negative keeps it restarted until
-            // its event dives the enemy.
+            // its event dives the enemy; its sound plays as it starts.
             if (currentTimeUntilNextAttack < 0 && foundPlayer)
             {
-                RuntimeManager.PlayOneShot(detectEvent, transform.position);
+                if (!animator.GetCurrentAnimatorStateInfo(0).IsName("Detect"))
+                    RuntimeManager.PlayOneShot(detectEvent, transform.position);
                 animator.Play("Detect");
             }
 

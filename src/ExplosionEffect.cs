@@ -79,15 +79,16 @@ public class ExplosionEffect : MonoBehaviour, IDiceEffect
                 hits[i].transform.GetComponent<IDamageable>().DealDamage(damage, gameObject, DamageType.Special);
             }
 
-        // Particles spawn at the instigator, so a missing instigator stops the routine here.
-        Instantiate(particles, instigator.transform.position, particles.transform.rotation);
+        // Particles spawn at the instigator, so none spawn once it is gone.
+        if (instigator)
+            Instantiate(particles, instigator.transform.position, particles.transform.rotation);
         Manager.GetCamera.SetScreenShake(0.5f, 0.4f);
         if (rendererFound)
         {
             // Keeps the tint for half a second, then restores the saved colour.
             yield return new WaitForSeconds(.5f);
-            var renderer = instigator.GetComponent<SpriteRenderer>();
-            renderer.color = c;
+            if (instigator)
+                instigator.GetComponent<SpriteRenderer>().color = c;
         }
 
         Destroy(gameObject);

@@ -41,8 +41,8 @@ public class ExpungeEffect : MonoBehaviour, IDiceEffect
         var c = Color.white;
         var rendererFound = false;
         yield return new WaitForEndOfFrame();
-        // Uses instigator before the null check below, so that check does not protect this line.
-        Instantiate(chargeParticles, instigator.transform.position, chargeParticles.transform.rotation, instigator.transform);
+        if (instigator)
+            Instantiate(chargeParticles, instigator.transform.position, chargeParticles.transform.rotation, instigator.transform);
         if (instigator)
             if (instigator.GetComponent<HeadProjectile>())
             {
@@ -61,15 +61,15 @@ public class ExpungeEffect : MonoBehaviour, IDiceEffect
 
         var hits = Physics.OverlapSphere(position, radius);
 
-        if (particles)
+        if (particles && instigator)
             Instantiate(particles, transform.position, particles.transform.rotation, instigator.transform);
         for (var i = 0; i < hits.Length; i++)
             if (hits[i].transform.CompareTag("Enemy"))
             {
                 // Random stagger of up to 0.05 s per enemy; an enemy destroyed during the wait
-                // would fail the next lookups.
+                // is skipped.
                 yield return new WaitForSeconds(Random.value * 0.05f);
-                if (hits[i].transform.GetComponent<Projectile>()) continue;
+                if (!hits[i] || hits[i].transform.GetComponent<Projectile>()) continue;
                 var enemy = hits[i].transform.GetComponent<IDamageable>();
                 if (enemy.GetDoT() > 0)
                 {
@@ -89,8 +89,8 @@ public class ExpungeEffect : MonoBehaviour, IDiceEffect
         if (rendererFound)
         {
             yield return new WaitForSeconds(.5f);
-            var renderer = instigator.GetComponent<SpriteRenderer>();
-            renderer.color = c;
+            if (instigator)
+                instigator.GetComponent<SpriteRenderer>().color = c;
         }
 
         Destroy(gameObject);

@@ -211,7 +211,7 @@ public class HeadProjectile : MonoBehaviour
             {
                 
                 Instantiate(Resources.Load<GameObject>("P_DebrisShort"), transform.position, Quaternion.identity);
-                RuntimeManager.PlayOneShot("event:/Player/HeadHitWall", Vector3.zero);
+                RuntimeManager.PlayOneShot("event:/Player/HeadHitWall", transform.position);
                 grounded = true;
             }
         }
@@ -391,9 +391,9 @@ public class HeadProjectile : MonoBehaviour
                 // Walls are ignored for the first 0.25 s after a throw.
                 if (timeSinceShot > 0.25f)
                 {
-                    RaycastHit2D hit = Physics2D.Linecast(collider.bounds.center,rigidbody.velocity, LayerMask.GetMask("Default"));
+                    RaycastHit hit;
                     // Counts only when the velocity points into the surface.
-                    if (hit && Vector2.Angle(hit.normal, rigidbody.velocity) > 100)
+                    if (Physics.Raycast(collider.bounds.center, rigidbody.velocity, out hit, rigidbody.velocity.magnitude, LayerMask.GetMask("Default")) && Vector2.Angle(hit.normal, rigidbody.velocity) > 100)
                     {
                         print("HIT + " + Vector2.Angle(hit.normal, rigidbody.velocity));
                         RuntimeManager.PlayOneShot(headHitWallEvent,transform.position);

@@ -97,7 +97,7 @@ public class HealthUI : MonoBehaviour
 
     public void DecrementMaxHealth()
     {
-        Destroy(transform.GetChild(transform.childCount - 1).gameObject);
+        Destroy(transform.GetChild(currentMaxCount / 2 - 1).gameObject);
 
         currentMaxCount -= 2;
         // Current health is clamped so it never points past the removed heart.

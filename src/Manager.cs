@@ -192,7 +192,7 @@ public class Manager : MonoBehaviour
             text.transform.localScale = Vector3.Lerp(text.transform.localScale, Vector3.zero, currentTime / maxTime);
             yield return new WaitForEndOfFrame();
         }
-        Destroy(text);
+        Destroy(text.gameObject);
     }
 
     private void Update()

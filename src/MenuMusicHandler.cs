@@ -26,6 +26,7 @@ public class MenuMusicHandler : MonoBehaviour
     {
         if (newScene.name.Contains("3DTest"))
         {
+            SceneManager.activeSceneChanged -= OnChangeScene;
             Destroy(gameObject);
         }
     }

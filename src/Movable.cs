@@ -10,7 +10,7 @@ public class Movable : MonoBehaviour, IMovable
     private Vector3 currentForce;
 
     /// <summary>
-    /// Above 0.5 the knockback is still being applied each frame.
+    /// Above 0.5 the knockback is still being applied each physics step.
     /// </summary>
     public bool IsKnockedBack => currentForce.magnitude > 0.5;
 
@@ -27,12 +27,12 @@ public class Movable : MonoBehaviour, IMovable
         currentForce.z = 0;
     }
 
-    void Update()
+    void FixedUpdate()
     {
         if (currentForce.magnitude > 0.5)
         {
             rigidbody.AddForce(currentForce, ForceMode.Impulse);
-            // The force decays by about a tenth per frame at 60 fps until it falls below 0.5.
+            // The force decays by about a tenth per physics step until it falls below 0.5.
             currentForce = Vector3.Lerp(currentForce, Vector3.zero, Time.deltaTime * 10);
         }
     }

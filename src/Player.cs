@@ -205,9 +205,9 @@ public partial class Player : MonoBehaviour, IDamageable
 	#region Tell Portal Action
 	public void TriggerTeleport(float time,Transform destination,bool displayParticles)
 	{
-		// The flag is cleared whatever displayParticles holds, so the entry particles are skipped
-		// for this teleport and it is set back to true once the teleport finishes.
-		displayParticlesOnNextTeleport = false;
+		// Decides the entry particles for this teleport; the flag is set back to true once the
+		// teleport finishes.
+		displayParticlesOnNextTeleport = displayParticles;
 		TriggerTeleport(time, destination);
 	}
 
@@ -256,10 +256,11 @@ public partial class Player : MonoBehaviour, IDamageable
 		if(exitParticles)
 			exitParticles.transform.parent = null;
 
-		// Teleporting always reattaches the head and grants its ammo back, then refills bullets
-		// from the head's current side.
+		// Teleporting always reattaches the head, grants its ammo back if it was away, then
+		// refills bullets from the head's current side.
+		if (!currentHead.attached)
+			headAmmoCount++;
 		currentHead.AttachHead(gameObject);
-		headAmmoCount++;
 		ReloadBullets();
 
 		elapsedTime = 0;
@@ -805,12 +806,12 @@ public partial class Player : MonoBehaviour, IDamageable
 
 	public void SetInvulnerable(bool value)
 	{
-		invulnerabiltyTime = value ? invulnerabiltyTime + 1 : invulnerabiltyTime;
+		invulnerabiltyTimeCooldown = value ? invulnerabiltyTime : 0;
 	}
 
 	public bool GetInvulnerable()
 	{
-		return invulnerabiltyTime > 0;
+		return invulnerabiltyTimeCooldown > 0;
 	}
 
 	#endregion

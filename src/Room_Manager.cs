@@ -85,7 +85,7 @@ public class Room_Manager : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        layerMask = LayerMask.NameToLayer("Default");
+        layerMask = LayerMask.GetMask("Default");
         enemyGroups = Resources.LoadAll<EnemyGroup>("EnemyGroups/");
         onEnemyDeath += OnEnemyDeath;
         // Deferred so spawn points, doors and depth set by the generating room exist before the
@@ -228,7 +228,7 @@ public class Room_Manager : MonoBehaviour
     {
         isRoomDiscovered = true;
         StartCoroutine(FadeOutDarkenss(0.5f));
-        if (roomType.Equals(RoomType.Normal) && spawnEnemies)
+        if (roomType.Equals(RoomType.Normal) && spawnEnemies && enemiesInRoom > 0)
         {
             Manager.AllowTeleport = false;
             SetDoorsLocked(true);
@@ -504,7 +504,12 @@ public class Room_Manager : MonoBehaviour
                         isTreasureRoom = true;
                     }
                     roomPrefab = WorldGenManager.GetARoomToSpawn(GetOppositeDirection(doors[i].doorDirection), spawnedRoomType, gameObject);
-                    if (!roomPrefab) break;
+                    if (!roomPrefab)
+                    {
+                        doors[i].DisableDoor();
+                        WorldGenManager.FinishSpawn(this, i + 1, doors.Length);
+                        break;
+                    }
                     // Spawned far away so the new room's colliders do not interfere before it is
                     // moved into place.
                     spawnedroom = Instantiate(roomPrefab, Random.insideUnitCircle * 10000, Quaternion.identity);

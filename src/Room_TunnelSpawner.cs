@@ -128,7 +128,7 @@ public class Room_TunnelSpawner : MonoBehaviour
                     {
                         // After a one-row jog the tunnel already runs along x, so no second corner
                         // is placed.
-                        if (Mathf.FloorToInt(Mathf.Abs(endpoint.localPosition.y) / yScale) != 1)
+                        if (Mathf.RoundToInt(Mathf.Abs(endpoint.localPosition.y) / yScale) != 1)
                         {
                             // Only the sign of each end component reaches the corner, so the unit
                             // vector chooses which way it faces.
@@ -148,7 +148,7 @@ public class Room_TunnelSpawner : MonoBehaviour
                 case Direction.Right:
                     if (!straight)
                     {
-                        if (Mathf.FloorToInt(Mathf.Abs(endpoint.localPosition.y) / yScale) != 1)
+                        if (Mathf.RoundToInt(Mathf.Abs(endpoint.localPosition.y) / yScale) != 1)
                         {
                             GenerateYtoXCorner(x * (int)Mathf.Sign(endpoint.localPosition.x), y * (int)Mathf.Sign(endpoint.localPosition.y), tunnel, Vector3.right + Vector3.up * endpoint.localPosition.y);
                             x += 2;

@@ -15,7 +15,7 @@ public class ShowOnEnterTrigger : MonoBehaviour
         col.a = Mathf.Lerp(col.a, lerpVal, Time.deltaTime * 4);
         textToShow.color = col;
 
-        lerpVal -= Time.deltaTime;
+        lerpVal = Mathf.Max(lerpVal - Time.deltaTime, 0);
     }
 
     float lerpVal;

@@ -35,8 +35,9 @@ public class UI_DicePowerSelector : Selectable, IPointerEnterHandler, IPointerEx
 
     public override void OnPointerDown(PointerEventData eventData)
     {
-        // Picks the side before the base handler runs, passing this side number.
-        Exit();
+        // Picks the side, provided it is clickable, before the base handler runs.
+        if (clickable)
+            Exit();
         base.OnPointerDown(eventData);
     }
 
@@ -66,6 +67,7 @@ public class UI_DicePowerSelector : Selectable, IPointerEnterHandler, IPointerEx
         {
             if(Manager.GetPlayer.currentHead.dieEffects[sideNumber] != null)
             {
+                effectEmpty = false;
                 currentActiveText.text = Manager.GetPlayer.currentHead.dieEffects[sideNumber].DisplayName;
                 activeImage.sprite = Manager.GetPlayer.currentHead.dieEffects[sideNumber].icon;
             }

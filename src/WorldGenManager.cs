@@ -396,12 +396,19 @@ public class WorldGenManager : MonoBehaviour
             }
             while (!valid);
 
+            bool reroll = false;
             foreach (GameObject diceEffect in selectedDiceEffects)
             {
                 if (diceEffect != null && diceEffect.name.Contains(effect.name) && Random.value > 0.7f)
                 {
-                    i--;
+                    reroll = true;
                 }
+            }
+            // A repeated effect may be drawn again for this slot.
+            if (reroll)
+            {
+                i--;
+                continue;
             }
 
             selectedDiceEffects[i] = effect;

@@ -64,7 +64,9 @@ public class comic_1_script : MonoBehaviour
 
     public void nextComicPanel()
     {
+        dialogue.onDialogueFinished -= OnFinished;
         manager.nextPanel();
-        gameObject.SetActive(false);
+        // The panel stays shown while the manager fades it out; only its script stops.
+        enabled = false;
     }
 }

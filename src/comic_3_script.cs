@@ -91,7 +91,7 @@ public class comic_3_script : MonoBehaviour
 
                 m_Text.text = displayedText;
 
-                if (content[displayedText.Length - 1] != ' ')
+                if (content[displayedText.Length + offset - 1] != ' ')
                 {
                     yield return new WaitForSecondsRealtime(0.04f);
                 }
@@ -102,8 +102,10 @@ public class comic_3_script : MonoBehaviour
 
     public void nextComicPanel()
     {
+        dialogue.onDialogueFinished -= OnFinished;
         manager.nextPanel();
-        gameObject.SetActive(false);
+        // The panel stays shown while the manager fades it out; only its script stops.
+        enabled = false;
     }
 
     public void angerPong()

@@ -128,7 +128,7 @@ public class comic_4_script : MonoBehaviour
 
                 m_Text.text = displayedText;
 
-                if (content[displayedText.Length - 1] != ' ')
+                if (content[displayedText.Length + offset - 1] != ' ')
                 {
                     yield return new WaitForSecondsRealtime(0.04f);
                 }
@@ -139,8 +139,10 @@ public class comic_4_script : MonoBehaviour
 
     public void nextComicPanel()
     {
+        dialogue.onDialogueFinished -= OnFinished;
         manager.nextPanel();
-        gameObject.SetActive(false);
+        // The panel stays shown while the manager fades it out; only its script stops.
+        enabled = false;
     }
 
     /// <summary>
