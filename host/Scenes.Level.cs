@@ -226,10 +226,9 @@ public static partial class Scenes
 		tack.deathEvent = "event:/Enemies/Tack/Death";
 		tack.detectEvent = "event:/Enemies/Tack/Detect";
 		tack.prepareEvent = "event:/Enemies/Tack/Prepare";
-		// Detect: 0 dives (at once, since Enemy_Tack replays Detect every frame until it dives), 1 goes
-		// underground; Attack: 2 is the damage frame.
+		// Detect: 0 dives, 1 goes underground; Attack: 2 is the damage frame.
 		Animator tackAnimator = tackObject.GetComponentInChildren<Animator>();
-		tackAnimator.AddEvent("Detect", 0f, "AnimationFinished", 0);
+		tackAnimator.AddEvent("Detect", 0.3f, "AnimationFinished", 0);
 		tackAnimator.AddEvent("Detect", 0.4f, "AnimationFinished", 1);
 		tackAnimator.AddEvent("Attack", 0.2f, "AnimationFinished", 2);
 

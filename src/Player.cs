@@ -398,7 +398,8 @@ public partial class Player : MonoBehaviour, IDamageable
 
 	void ThrowHead()
 	{
-		if (headAmmoCount > 0)
+		// The head ignores a throw while it rolls, so none is counted then.
+		if (headAmmoCount > 0 && !currentHead.rollingHead)
 		{
 			if(onHeadThrow != null)
 			{

@@ -168,6 +168,27 @@ public class CombatTests : IDisposable
 	}
 
 	[Fact]
+	public void AThrownHeadThatMeetsAWallAfterAQuarterSecondBouncesBackTowardTheHero()
+	{
+		Runner run = Play.Generated(Play.Scene("LevelTest"), "1 Horizontal=-1", "30");
+		HeadProjectile head = Manager.GetPlayer.currentHead;
+		// He steps off his head (he slept on it) and back to pick it up, then stands where a long throw up meets the
+		// start room's top wall (its face at y 5.5) just after the first 0.25 s.
+		Play.WalkTo(run, new Vector3(2, 0, -1));
+		Play.WalkTo(run, head.transform.position);
+		run.Run("40");
+		Play.WalkTo(run, new Vector3(-4, -3.9f, -1));
+		run.Run("40");
+		Assert.True(head.attached);
+		Aim(run, head.transform.position + Vector3.up * 10);
+		run.Run("1 Fire2", "40");
+		Assert.False(head.attached);
+		Assert.True(head.GetComponent<Rigidbody>().velocity.y < 0);
+		Assert.True(head.transform.position.y < 5);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
 	public void EveryEnemyKindFindsTheHeroAttacksAndDiesToHisShots()
 	{
 		Runner run = AwakeInLevel(out Room_Manager room, out Room_Manager turretRoom, 40);
@@ -183,6 +204,8 @@ public class CombatTests : IDisposable
 		Assert.Equal(4, PlayerPrefs.GetInt("Kills"));
 		Assert.True(hero.Health < 40);
 		string output = log.ToString();
+		// The Tack's detect sound comes once a dive, though its dive waits out the Detect animation.
+		Assert.InRange(output.Split("Tack/Detect").Length - 1, 1, output.Split("Tack/Prepare").Length);
 		foreach (string sound in new[] { "Chaser/Detect", "Chaser/Death", "Ranged/Shoot", "Ranged/Death", "Tack/Detect", "Tack/Prepare", "Tack/Death" })
 		{
 			Assert.Contains("event:/Enemies/" + sound, output);

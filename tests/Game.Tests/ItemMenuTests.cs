@@ -36,6 +36,12 @@ public class ItemMenuTests
 		Assert.Equal("AutoCup", Play.Get<Image>("Manager/ActiveItem/Item").sprite.name);
 		// FireRune: the dice menu is open and the hero held until a side is chosen.
 		Assert.False(player.canMove);
+		// A side the designer made not clickable takes no click.
+		EffectGroup side1 = player.currentHead.dieEffects[1];
+		Play.Get<UI_DicePowerSelector>("Manager/DiceSelect/Side1").clickable = false;
+		run.Execute("click Side1");
+		Assert.Same(side1, player.currentHead.dieEffects[1]);
+		Assert.False(player.canMove);
 		run.Execute("click Side2");
 		Assert.Same(Resources.Load<GameObject>("DiceEffects/Explosion").GetComponent<EffectGroup>(), player.currentHead.dieEffects[2]);
 		Assert.Null(GameObject.Find("DiceSelect"));
@@ -207,6 +213,19 @@ public class ItemMenuTests
 		run.Run("click MapImage", "60");
 		Assert.Equal(1, Time.timeScale);
 		Assert.Equal(new Vector3(0, 0.25f, -1), Manager.GetPlayer.transform.position);
+
+		// The teleport put his head back on, rolling (the power roll left a reroll for the next pickup):
+		// Fire2 waits for the roll. Thrown once, Fire2 takes him to it rather than throwing it again.
+		HeadProjectile head = Manager.GetPlayer.currentHead;
+		Assert.True(head.rollingHead);
+		run.Run("1 Fire2", "30");
+		Assert.True(head.attached);
+		run.Run("1 Fire2", "30");
+		Assert.False(head.attached);
+		Vector3 lying = head.transform.position;
+		run.Run("1 Fire2", "60");
+		Assert.True(head.attached);
+		Assert.Equal(lying.x, Manager.GetPlayer.transform.position.x, 1);
 		Assert.Empty(EngineHost.Errors);
 	}
 

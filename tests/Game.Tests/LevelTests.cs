@@ -55,7 +55,13 @@ public class LevelTests
 				Assert.Contains(door.transform.parent.GetComponentsInChildren<Transform>(true), t => t.name == door.doorDirection + "Wall(Clone)");
 		}
 		// Each room but the start came with one tunnel from its parent's door.
-		Assert.Equal(rooms.Length - 1, rooms.SelectMany(r => r.adjacentRooms).Where(a => a.name.StartsWith("Tunnel")).Distinct().Count());
+		GameObject[] tunnels = rooms.SelectMany(r => r.adjacentRooms).Where(a => a.name.StartsWith("Tunnel")).Distinct().ToArray();
+		Assert.Equal(rooms.Length - 1, tunnels.Length);
+		// A tunnel that turns off its line turns back onto it: every corner into a vertical leg has its corner out.
+		int Corners(GameObject tunnel, string kind) => Enumerable.Range(0, tunnel.transform.childCount).Count(i => tunnel.transform.GetChild(i).name == kind);
+		Assert.All(tunnels, t => Assert.Equal(Corners(t, "XY Corner"), Corners(t, "YX Corner")));
+		// The rooms look for walls in a tunnel's way with their layer mask: it meets the start room's top wall.
+		Assert.True(Physics.Raycast(new Vector3(-4, 0, 0), Vector3.up, 10, rooms[0].layerMask, QueryTriggerInteraction.Ignore));
 		Assert.Equal(WorldGenManager.MaxDepth, rooms.Where(r => !r.IsPortalRoom).Max(r => r.roomDepth));
 		Assert.Equal(rooms.Max(r => r.roomDepth), rooms.Where(r => r.IsPortalRoom).Select(r => r.roomDepth).Distinct().Single());
 
