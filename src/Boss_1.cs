@@ -138,9 +138,10 @@ public class Boss_1 : MonoBehaviour, IDamageable, IMovable
 
 	private void CheckStuckInWall()
 	{
-		// A head that has not moved along x or y since the last frame is taken as stalled: the
-		// direction is reversed and halved.
-		if (pastX == bossHead.transform.position.x || pastY == bossHead.transform.position.y) //Check if the head is stuck in the wall
+		// This compares the previous position with the direction vector, not with the current
+		// position, so the test rarely matches an actual stall. When it does match, the direction
+		// is reversed and halved.
+		if (pastX == currentDirection.x || pastY == currentDirection.y) //Check if the head is stuck in the wall
 		{
 			currentDirection = new Vector3(currentDirection.x * -.5f, currentDirection.y * -.5f);
 		}
