@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Spawns a prefab at the animator's position plus offset when the state enters, or on exit when onEnter is
-/// false.
+/// Spawns a prefab at the animator's position plus offset when the state enters, or on exit when
+/// onEnter is false.
 /// </summary>
 public class Animator_SpawnObject : StateMachineBehaviour
 {

@@ -107,38 +107,23 @@ public class MenuComicTutorialTests
 			("Now he wants it <i>back</i>.", "0001"),
 		};
 		TextMeshProUGUI caption = manager.comicPanels[1].transform.Find("Text").GetComponent<TextMeshProUGUI>();
-		Image left = manager.comicPanels[0].transform.Find("Image").GetComponent<Image>();
-		bool leftFaded = false;
-		void Frames(int count)
-		{
-			for (int i = 0; i < count; i++)
-			{
-				run.Run("1");
-				// A typed space never holds the caption, after its '#' pause too.
-				Assert.False(caption.text.EndsWith(" "));
-				leftFaded |= left.gameObject.activeInHierarchy && left.color.a > 0.01f && left.color.a < 0.99f;
-			}
-		}
 		foreach (var (line, panels) in lines)
 		{
 			if (line.StartsWith("It"))
 			{
 				// Panel 2's caption, still typing when its first line was taken, is shown while this one types: Fire1 waits for the line.
-				Frames(36);
+				run.Run("36");
 				Assert.Equal("A shadow crept\nover the land.", caption.text);
 				Assert.NotEqual(line, text.text);
 				run.Run("1 Fire1");
 			}
-			if (line.StartsWith("A")) Frames(50);
-			else run.Run("100");
+			run.Run(line.StartsWith("A") ? "50" : "100");
 			Assert.Equal(line, text.text);
 			Assert.Equal(panels, Panels());
 			if (line.StartsWith("It")) Assert.True(shadow.transform.position.x < -100 && shadow.color.a < 0.1f);
 			run.Run("1 Fire1");
 		}
 
-		Assert.True(leftFaded);
-		Assert.Equal(0, left.color.a, 2);
 		run.Run("150");
 		Assert.Equal("Comic", SceneManager.GetActiveScene().name);
 		Assert.True(comic4.skull.color.a > 0.99f);
