@@ -127,7 +127,7 @@ namespace UnityEngine
             foreach (var c in Candidates(layerMask, queryTriggerInteraction))
             {
                 var b = c.bounds;
-                if (!RayBox(origin, dir, b.min, b.max, 3, out var t, out var normal) || t > maxDistance) continue;
+                if (!RayBox(origin, dir, b.min, b.max, out var t, out var normal) || t > maxDistance) continue;
                 if (found && t >= hitInfo.distance) continue;
                 hitInfo = new RaycastHit { point = origin + dir * t, normal = normal, distance = t, collider = c };
                 found = true;
@@ -136,15 +136,15 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Slab test of a ray (unit dir) against the box lo..hi over the first `axes` axes. Gives the entry distance and the
-        /// entered face's normal; false when the box is missed, lies behind, or contains the origin.
+        /// Slab test of a ray (unit dir) against the box lo..hi. Gives the entry distance and the entered face's normal;
+        /// false when the box is missed, lies behind, or contains the origin.
         /// </summary>
-        internal static bool RayBox(Vector3 o, Vector3 dir, Vector3 lo, Vector3 hi, int axes, out float tEnter, out Vector3 normal)
+        static bool RayBox(Vector3 o, Vector3 dir, Vector3 lo, Vector3 hi, out float tEnter, out Vector3 normal)
         {
             tEnter = float.NegativeInfinity;
             normal = Vector3.zero;
             var tExit = float.PositiveInfinity;
-            for (var i = 0; i < axes; i++)
+            for (var i = 0; i < 3; i++)
             {
                 float oi = Get(o, i), di = Get(dir, i), loi = Get(lo, i), hii = Get(hi, i);
                 if (Mathf.Abs(di) < 1e-9f)

@@ -1,12 +1,8 @@
-// Stand-in for UnityEngine.Physics2D, Collider2D and BoxCollider2D: the gravity that Rigidbody2D falls by, and a collider
-// that the scripts add.
+// Stand-in for UnityEngine.Physics2D and BoxCollider2D: the gravity that Rigidbody2D falls by, and a collider that the
+// scripts add.
 namespace UnityEngine
 {
-    public class Collider2D : Component
-    {
-    }
-
-    public sealed class BoxCollider2D : Collider2D
+    public sealed class BoxCollider2D : Component
     {
         public Vector2 size = Vector2.one;
     }
