@@ -81,7 +81,6 @@ public class Boss_1 : MonoBehaviour, IDamageable, IMovable
 		invulnerabiltyTimeLeft -= Time.deltaTime;
 
 		Debug.DrawRay(bossHead.transform.position, bossHead.transform.TransformDirection(Vector3.right) * 50);
-		CheckStuckInWall();
 		WallCollision();
 	}
 
@@ -93,6 +92,7 @@ public class Boss_1 : MonoBehaviour, IDamageable, IMovable
 			// area.
 			bossHead.transform.position =
 				new Vector3(bossHead.transform.position.x, bossHead.transform.position.y, 0);
+			CheckStuckInWall();
 		}
 	}
 
@@ -138,10 +138,9 @@ public class Boss_1 : MonoBehaviour, IDamageable, IMovable
 
 	private void CheckStuckInWall()
 	{
-		// This compares the previous position with the direction vector, not with the current
-		// position, so the test rarely matches an actual stall. When it does match, the direction
-		// is reversed and halved.
-		if (pastX == currentDirection.x || pastY == currentDirection.y) //Check if the head is stuck in the wall
+		// A head that has not moved along x or y since the last physics step is taken as stalled:
+		// the direction is reversed and halved.
+		if (pastX == bossHead.transform.position.x || pastY == bossHead.transform.position.y) //Check if the head is stuck in the wall
 		{
 			currentDirection = new Vector3(currentDirection.x * -.5f, currentDirection.y * -.5f);
 		}

@@ -67,7 +67,6 @@ public class comic_4_script : MonoBehaviour
             StartCoroutine(FadeOut());
             listIndex++;
             skullFade = true;
-            StartCoroutine(FadeOut());
             // startLerpTime anchors skullFading, and lerpTime acts as a rate. With 0.5, the skull
             // becomes opaque after 2 s.
             startLerpTime = Time.time;
