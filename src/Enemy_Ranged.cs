@@ -145,7 +145,7 @@ public class Enemy_Ranged : MonoBehaviour, IEnemy {
 	/// destroyed.
 	/// </summary>
 	public void Kill() {
-		if ((bool)deathParticles) {
+		if (deathParticles) {
 			Instantiate(deathParticles, transform.position, deathParticles.transform.rotation);
 		}
 
@@ -166,15 +166,13 @@ public class Enemy_Ranged : MonoBehaviour, IEnemy {
 	public void Shoot(int receivedIndex) {
 		switch (receivedIndex) {
 			case 1:
-				EffectGroup random = null;
-
 				RuntimeManager.PlayOneShot(shootEvent, transform.position);
 
 				Vector3 vector = player.transform.position - transform.position;
 
 				Projectile projectile = Instantiate(bullet, transform.position + shootOffset, Quaternion.identity).GetComponent<Projectile>();
 				// The shooter's velocity is passed along with the aim direction toward the player.
-				projectile.InitProjectile(1, DamageSource.hostile, vector.normalized, rigidbody.velocity, random, vector);
+				projectile.InitProjectile(1, DamageSource.hostile, vector.normalized, rigidbody.velocity, null, vector);
 				break;
 
 			case 2:

@@ -76,12 +76,10 @@ public class Enemy_Turret : MonoBehaviour
 
     public void SpawnBullet()
     {
-        EffectGroup random = null;
-
         Projectile p = Instantiate(bulletPrefab, new Vector3((pos.x + xOffset), (pos.y + yOffset), -1), Quaternion.identity);
         // Direction comes from the offset vector, so each facing shoots along one axis; Down uses
         // -0.7 here but -0.2 after the room is cleared.
-        p.InitProjectile(1, DamageSource.hostile, new Vector2(xOffset, yOffset).normalized, Vector2.zero, random, Vector2.zero);
+        p.InitProjectile(1, DamageSource.hostile, new Vector2(xOffset, yOffset).normalized, Vector2.zero, null, Vector2.zero);
 
         p.GetComponent<CapsuleCollider>().center = new Vector3((xOffset / 2), (yOffset / 4), 0.2f);
 

@@ -121,7 +121,7 @@ public class IngameMenu : MonoBehaviour
         // Missing keys count as zero so the first session still reports numbers.
         int kills = PlayerPrefs.HasKey("Kills") ? PlayerPrefs.GetInt("Kills") : 0;
         int deaths = PlayerPrefs.HasKey("Deaths") ? PlayerPrefs.GetInt("Deaths") : 0;
-        string sceneName = "level_restart";
+        string eventName = "level_restart";
 
         var parameters = new Dictionary<string, object> {
             {"playtime", Time.time},
@@ -129,7 +129,7 @@ public class IngameMenu : MonoBehaviour
             {"kills", kills}
         };
 
-        AnalyticsEvent.Custom(sceneName, parameters);
+        AnalyticsEvent.Custom(eventName, parameters);
 
         // The menu may have paused time; without resetting it the reloaded level would stay
         // frozen.

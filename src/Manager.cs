@@ -331,17 +331,16 @@ public class Manager : MonoBehaviour
             else
             {
                 // With no saved value, the bus's current volume is saved and returned.
-                m_instance.soundBus.getVolume(out float i, out float j);
-                AudioVolume = i;
-                return i;
+                m_instance.soundBus.getVolume(out float volume, out _);
+                AudioVolume = volume;
+                return volume;
             }
         }
         set
         {
-            float volume = value;
-            PlayerPrefs.SetFloat("AudioVolume", volume);
+            PlayerPrefs.SetFloat("AudioVolume", value);
             PlayerPrefs.Save();
-            m_instance.soundBus.setVolume(volume);
+            m_instance.soundBus.setVolume(value);
         }
     }
     
@@ -355,17 +354,16 @@ public class Manager : MonoBehaviour
             }
             else
             {
-                m_instance.musicBus.getVolume(out float i, out float j);
-                MusicVolume = i;
-                return i;
+                m_instance.musicBus.getVolume(out float volume, out _);
+                MusicVolume = volume;
+                return volume;
             }
         }
         set
         {
-            float volume = value;
-            PlayerPrefs.SetFloat("MusicVolume", volume);
+            PlayerPrefs.SetFloat("MusicVolume", value);
             PlayerPrefs.Save();
-            m_instance.musicBus.setVolume(volume);
+            m_instance.musicBus.setVolume(value);
         }
     }
 

@@ -411,7 +411,7 @@ public partial class Player : MonoBehaviour, IDamageable
 			// with zero look direction normalized is zero and the head only inherits body
 			// velocity.
 			throwDirection = throwDirection.normalized * Mathf.Clamp(GetLookDirection.magnitude, 3 , 7);
-			currentHead.ThrowHead(throwDirection * headProjectileSpeed + (Vector3)rigidbody.velocity);
+			currentHead.ThrowHead(throwDirection * headProjectileSpeed + rigidbody.velocity);
 			headAmmoCount--;
 		}
 	}
@@ -454,7 +454,7 @@ public partial class Player : MonoBehaviour, IDamageable
 
 			EffectGroup effect = currentHead.dieEffects[currentHead.currentSide];
 			projectile.gameObject.SetActive(true);
-			projectile.InitProjectile(damage, DamageSource.friendly, lookDir.normalized, (Vector2)lastVelocityVector, effect, (Vector2)lookDir);
+			projectile.InitProjectile(damage, DamageSource.friendly, lookDir.normalized, lastVelocityVector, effect, lookDir);
 			effectBulletCooldown = fireRate;
 			// Rotates the muzzle particles to the shot angle; the +90 and -45 orient the particle
 			// system's local axes.

@@ -16,7 +16,7 @@ public class RandomizedTile : Tile
             total += sprites[i].probability;
         }
         float multiplier = sprites.Length/total;
-        float val = Random.Range(0f, (float)sprites.Length);
+        float val = Random.Range(0f, sprites.Length);
         total = 0;
         bool spriteSet = false;
         for (int i = 0; i < sprites.Length; i++)

@@ -702,8 +702,7 @@ public class Room_Manager : MonoBehaviour
     {
         Rect rect = new Rect();
         rect.Set(transform.position.x, transform.position.y, 1, 1);
-        Collider[] coll = (GetComponentsInChildren<Collider>());
-        foreach (var item in coll)
+        foreach (var item in GetComponentsInChildren<Collider>())
         {
             if (rect.Contains(item.transform.position))
             {

@@ -83,13 +83,13 @@ public class Room_TunnelSpawner : MonoBehaviour
                     x++;
                     // Positions are passed already signed so the corner mirrors toward the end's
                     // quadrant.
-                    GenerateXtoYCorner(x * (int)Mathf.Sign(endpoint.localPosition.x), y * (int)Mathf.Sign(endpoint.localPosition.y), tunnel, endpoint.localPosition);
+                    GenerateXtoYCorner(x * (int)Mathf.Sign(endpoint.localPosition.x), y * Mathf.Sign(endpoint.localPosition.y), tunnel, endpoint.localPosition);
                     y += 2 * yScale;
                 }
                 else
                 {
                     x++;
-                    GenerateXtoXCorner(x * (int)Mathf.Sign(endpoint.localPosition.x), y * (int)Mathf.Sign(endpoint.localPosition.y), tunnel, endpoint.localPosition);
+                    GenerateXtoXCorner(x * (int)Mathf.Sign(endpoint.localPosition.x), y * Mathf.Sign(endpoint.localPosition.y), tunnel, endpoint.localPosition);
                     // The jog is two columns wide and shifts one row, so both counters skip past
                     // it.
                     x += 2;
@@ -132,7 +132,7 @@ public class Room_TunnelSpawner : MonoBehaviour
                         {
                             // Only the sign of each end component reaches the corner, so the unit
                             // vector chooses which way it faces.
-                            GenerateYtoXCorner(x * (int)Mathf.Sign(endpoint.localPosition.x), y * (int)Mathf.Sign(endpoint.localPosition.y), tunnel, Vector3.left + Vector3.up * endpoint.localPosition.y);
+                            GenerateYtoXCorner(x * (int)Mathf.Sign(endpoint.localPosition.x), y * Mathf.Sign(endpoint.localPosition.y), tunnel, Vector3.left + Vector3.up * endpoint.localPosition.y);
                             x += 2;
                         }
                     }
@@ -150,7 +150,7 @@ public class Room_TunnelSpawner : MonoBehaviour
                     {
                         if (Mathf.RoundToInt(Mathf.Abs(endpoint.localPosition.y) / yScale) != 1)
                         {
-                            GenerateYtoXCorner(x * (int)Mathf.Sign(endpoint.localPosition.x), y * (int)Mathf.Sign(endpoint.localPosition.y), tunnel, Vector3.right + Vector3.up * endpoint.localPosition.y);
+                            GenerateYtoXCorner(x * (int)Mathf.Sign(endpoint.localPosition.x), y * Mathf.Sign(endpoint.localPosition.y), tunnel, Vector3.right + Vector3.up * endpoint.localPosition.y);
                             x += 2;
                         }
                     }
@@ -190,7 +190,7 @@ public class Room_TunnelSpawner : MonoBehaviour
                 // A one-column horizontal offset uses the Y-to-Y jog instead of a full turn.
                 if (Mathf.FloorToInt(Mathf.Abs(endpoint.localPosition.x)) != 1)
                 {
-                    GenerateYtoXCorner(x * (int)Mathf.Sign(endpoint.localPosition.x), y * (int)Mathf.Sign(endpoint.localPosition.y), tunnel, endpoint.localPosition);
+                    GenerateYtoXCorner(x * (int)Mathf.Sign(endpoint.localPosition.x), y * Mathf.Sign(endpoint.localPosition.y), tunnel, endpoint.localPosition);
                     x += 2;
 
                     // At an offset of two columns the corner itself spans the distance, so no
@@ -203,7 +203,7 @@ public class Room_TunnelSpawner : MonoBehaviour
                 }
                 else
                 {
-                    GenerateYtoYCorner(x * (int)Mathf.Sign(endpoint.localPosition.x), y * (int)Mathf.Sign(endpoint.localPosition.y), tunnel, endpoint.localPosition);
+                    GenerateYtoYCorner(x * (int)Mathf.Sign(endpoint.localPosition.x), y * Mathf.Sign(endpoint.localPosition.y), tunnel, endpoint.localPosition);
                     x++;
 
                     y += 2 * yScale;
@@ -223,7 +223,7 @@ public class Room_TunnelSpawner : MonoBehaviour
                     {
                         if (Mathf.FloorToInt(Mathf.Abs(endpoint.localPosition.x)) != 1)
                         {
-                            GenerateXtoYCorner(x * (int)Mathf.Sign(endpoint.localPosition.x), y * (int)Mathf.Sign(endpoint.localPosition.y), tunnel, Vector3.up + Vector3.right * endpoint.localPosition.x);
+                            GenerateXtoYCorner(x * (int)Mathf.Sign(endpoint.localPosition.x), y * Mathf.Sign(endpoint.localPosition.y), tunnel, Vector3.up + Vector3.right * endpoint.localPosition.x);
                             // Unlike the other branches this step carries the end's sign, so the
                             // counter keeps the direction of travel.
                             y += 2 * Mathf.Sign(endpoint.localPosition.y) * yScale;
@@ -237,7 +237,7 @@ public class Room_TunnelSpawner : MonoBehaviour
                     {
                         if (Mathf.FloorToInt(Mathf.Abs(endpoint.localPosition.x)) != 1)
                         {
-                            GenerateXtoYCorner(x * (int)Mathf.Sign(endpoint.localPosition.x), y * (int)Mathf.Sign(endpoint.localPosition.y), tunnel, Vector3.down + Vector3.right * endpoint.localPosition.x);
+                            GenerateXtoYCorner(x * (int)Mathf.Sign(endpoint.localPosition.x), y * Mathf.Sign(endpoint.localPosition.y), tunnel, Vector3.down + Vector3.right * endpoint.localPosition.x);
                             y += 2 * yScale;
 
                             // Runs four more rows past the turn to reach the room below.
@@ -441,18 +441,18 @@ public class Room_TunnelSpawner : MonoBehaviour
     /// </summary>
     private void GenerateX(ref int x, float y, float xMax, GameObject tunnel)
     {
-        int yMod0sNeg1s1 = (int)Mathf.Sign(endpoint.localPosition.y);
-        int xMod0sNeg1s1 = (int)Mathf.Sign(endpoint.localPosition.x);
+        int ySign = (int)Mathf.Sign(endpoint.localPosition.y);
+        int xSign = (int)Mathf.Sign(endpoint.localPosition.x);
 
         for (int i = x; i < xMax; i++)
         {
             // The half-tile offset against the direction keeps tile centres on the same grid as
             // the corner pieces.
-            Instantiate(floor, transform.position + new Vector3(0.5f * -xMod0sNeg1s1 + Mathf.Sign(endpoint.localPosition.x) * i, yMod0sNeg1s1 * y - 0.5f * yScale), Quaternion.identity).transform.parent = tunnel.transform;
-            Instantiate(floor, transform.position + new Vector3(0.5f * -xMod0sNeg1s1 + Mathf.Sign(endpoint.localPosition.x) * i, yMod0sNeg1s1 * y + 0.5f * yScale), Quaternion.identity).transform.parent = tunnel.transform;
+            Instantiate(floor, transform.position + new Vector3(0.5f * -xSign + Mathf.Sign(endpoint.localPosition.x) * i, ySign * y - 0.5f * yScale), Quaternion.identity).transform.parent = tunnel.transform;
+            Instantiate(floor, transform.position + new Vector3(0.5f * -xSign + Mathf.Sign(endpoint.localPosition.x) * i, ySign * y + 0.5f * yScale), Quaternion.identity).transform.parent = tunnel.transform;
 
-            Instantiate(frontwall, transform.position + new Vector3(0.5f * -xMod0sNeg1s1 + Mathf.Sign(endpoint.localPosition.x) * i, yMod0sNeg1s1 * y + 1.5f * yScale), frontwall.transform.rotation).transform.parent = tunnel.transform;
-            Instantiate(backwall, transform.position + new Vector3(0.5f * -xMod0sNeg1s1 + Mathf.Sign(endpoint.localPosition.x) * i, yMod0sNeg1s1 * y - 1.5f * yScale), backwall.transform.rotation).transform.parent = tunnel.transform;
+            Instantiate(frontwall, transform.position + new Vector3(0.5f * -xSign + Mathf.Sign(endpoint.localPosition.x) * i, ySign * y + 1.5f * yScale), frontwall.transform.rotation).transform.parent = tunnel.transform;
+            Instantiate(backwall, transform.position + new Vector3(0.5f * -xSign + Mathf.Sign(endpoint.localPosition.x) * i, ySign * y - 1.5f * yScale), backwall.transform.rotation).transform.parent = tunnel.transform;
 
             x = i;
         }
@@ -467,21 +467,21 @@ public class Room_TunnelSpawner : MonoBehaviour
     {
         int count = 0;
 
-        int xMod0sNeg1s1 = (int)Mathf.Sign(endpoint.localPosition.x);
-        float yMod0sNeg1s1 = (int)Mathf.Sign(endpoint.localPosition.y) * yScale;
+        int xSign = (int)Mathf.Sign(endpoint.localPosition.x);
+        float yMod = Mathf.Sign(endpoint.localPosition.y) * yScale;
 
         for (float i = y; i < yMax; i += 1 * yScale)
         {
-            Instantiate(floor, transform.position + new Vector3(xMod0sNeg1s1 * x - 0.5f, 0.5f * -yMod0sNeg1s1 + Mathf.Sign(endpoint.localPosition.y) * i), Quaternion.identity).transform.parent = tunnel.transform;
-            Instantiate(floor, transform.position + new Vector3(xMod0sNeg1s1 * x + 0.5f, 0.5f * -yMod0sNeg1s1 + Mathf.Sign(endpoint.localPosition.y) * i), Quaternion.identity).transform.parent = tunnel.transform;
+            Instantiate(floor, transform.position + new Vector3(xSign * x - 0.5f, 0.5f * -yMod + Mathf.Sign(endpoint.localPosition.y) * i), Quaternion.identity).transform.parent = tunnel.transform;
+            Instantiate(floor, transform.position + new Vector3(xSign * x + 0.5f, 0.5f * -yMod + Mathf.Sign(endpoint.localPosition.y) * i), Quaternion.identity).transform.parent = tunnel.transform;
 
             if (!ignoreLeft || count >= ignoreCountMax)
             {
-                Instantiate(leftwall, transform.position + new Vector3(xMod0sNeg1s1 * x + 1.5f, 0.5f * -yMod0sNeg1s1 + Mathf.Sign(endpoint.localPosition.y) * i), leftwall.transform.rotation).transform.parent = tunnel.transform;
+                Instantiate(leftwall, transform.position + new Vector3(xSign * x + 1.5f, 0.5f * -yMod + Mathf.Sign(endpoint.localPosition.y) * i), leftwall.transform.rotation).transform.parent = tunnel.transform;
             }
             if (!ignoreRight || count >= ignoreCountMax)
             {
-                Instantiate(rightwall, transform.position + new Vector3(xMod0sNeg1s1 * x - 1.5f, 0.5f * -yMod0sNeg1s1 + Mathf.Sign(endpoint.localPosition.y) * i), rightwall.transform.rotation).transform.parent = tunnel.transform;
+                Instantiate(rightwall, transform.position + new Vector3(xSign * x - 1.5f, 0.5f * -yMod + Mathf.Sign(endpoint.localPosition.y) * i), rightwall.transform.rotation).transform.parent = tunnel.transform;
             }
 
             count++;

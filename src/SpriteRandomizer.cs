@@ -22,7 +22,7 @@ public class SpriteRandomizer : MonoBehaviour
                 total += spriteContainers[i].probability;
             }
             float multiplier = spriteContainers.Length / total;
-            float val = Random.Range(0f, (float)spriteContainers.Length);
+            float val = Random.Range(0f, spriteContainers.Length);
             total = 0;
             bool spriteSet = false;
             for (int i = 0; i < spriteContainers.Length; i++)

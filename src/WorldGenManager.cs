@@ -302,8 +302,7 @@ public class WorldGenManager : MonoBehaviour
         {
             if (TreasureRooms < MaxTreasureRooms)
             {
-                float percentage = Mathf.Clamp01(((float)Rooms / (float)MaxRooms) + Random.value);
-                return percentage;
+                return Mathf.Clamp01((float)Rooms / MaxRooms + Random.value);
             }
             return 0;
         }
@@ -426,9 +425,7 @@ public class WorldGenManager : MonoBehaviour
             spawnedPowers[i] = Instantiate(Resources.Load<GameObject>("UI/AbilityPopup"), transform);
             spawnedPowers[i].GetComponent<Animator>().Play("Item Up");
             // Icons sit at centre - 250, centre and centre + 250 px for i = 0, 1 and 2.
-            Vector3 Pos = new Vector3(Screen.width / 2 + i * xImageOffset - xImageOffset, Screen.height / 2, 0);
-
-            spawnedPowers[i].transform.position = Pos;
+            spawnedPowers[i].transform.position = new Vector3(Screen.width / 2 + i * xImageOffset - xImageOffset, Screen.height / 2, 0);
             spawnedPowers[i].GetComponent<Image>().sprite = selectedDiceEffects[i].GetComponent<EffectGroup>().icon;
             spawnedPowers[i].GetComponentInChildren<TextMeshProUGUI>().text = selectedDiceEffects[i].GetComponent<EffectGroup>().DisplayName;
 

@@ -83,7 +83,6 @@ public class comic_4_script : MonoBehaviour
 
         float elapsedTime = 0.0f;
         float time = 2f;
-        elapsedTime = 0.0f;
         Vector3 scale = transform.localScale;
         while (elapsedTime < time)
         {
@@ -150,7 +149,6 @@ public class comic_4_script : MonoBehaviour
     public void skullFading()
     {
         timeLerped = (Time.time - startLerpTime) * lerpTime;
-        float lerpParameter = timeLerped / 1f;
-        skull.color = Color.Lerp(new Color(skull.color.r, skull.color.g, skull.color.b, 0), new Color(skull.color.r, skull.color.g, skull.color.b, 1), lerpParameter);
+        skull.color = Color.Lerp(new Color(skull.color.r, skull.color.g, skull.color.b, 0), new Color(skull.color.r, skull.color.g, skull.color.b, 1), timeLerped);
     }
 }
