@@ -64,7 +64,7 @@ public class ArcEffect : MonoBehaviour, IDiceEffect
 
             // Picking the head up ends the arc; StopEffect unsubscribes so the handler is not
             // registered twice.
-            EventManager.StartListening("OnHeadPickup", StopEffect);
+            EventManager.StartListening(GlobalEvents.OnHeadPickup, StopEffect);
         }
 
         // Arc transforms are updated only while the head is out; they keep their last values while
@@ -75,9 +75,8 @@ public class ArcEffect : MonoBehaviour, IDiceEffect
             // midpoint and scaled to length 6.
             var difference = (head.transform.position - Manager.GetPlayer.transform.position) / 2;
             particles.transform.position = Vector3.Lerp(head.transform.position, Manager.GetPlayer.transform.position, 0.5f);
-            // 57.29578 converts radians to degrees; the extra 90 turns the arc's local up axis
-            // along the gap.
-            particles.transform.rotation = Quaternion.Euler(0, 0, Mathf.Atan2(difference.y, difference.x) * 57.29578f + 90);
+            // The extra 90 turns the arc's local up axis along the gap.
+            particles.transform.rotation = Quaternion.Euler(0, 0, Mathf.Atan2(difference.y, difference.x) * Mathf.Rad2Deg + 90);
             particles.transform.localScale = new Vector3(1, difference.magnitude * 2, 1);
             for (var i = 0; i < emitters.Length; i++)
                 emitters[i].rateOverTime = difference.magnitude * 2 * emittersBaseEmissionRate[i];
@@ -97,7 +96,7 @@ public class ArcEffect : MonoBehaviour, IDiceEffect
         Destroy(endPoints[1].gameObject);
         Destroy(particles);
         particles = null;
-        EventManager.StopListening("OnHeadPickup", StopEffect);
+        EventManager.StopListening(GlobalEvents.OnHeadPickup, StopEffect);
     }
 
     public void OnDestroy()

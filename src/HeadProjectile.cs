@@ -272,7 +272,7 @@ public class HeadProjectile : MonoBehaviour
 
     public void AttachHead(GameObject parent)
     {
-        EventManager.TriggerEvent("OnHeadPickup");
+        EventManager.TriggerEvent(GlobalEvents.OnHeadPickup);
         attached = true;
         collider.enabled = false;
         transform.parent = parent.transform;

@@ -38,7 +38,7 @@ public partial class Player : MonoBehaviour, IDamageable
 	public bool startAsleep = true;
 
 
-	private int maxBulletCount = 10; // -1 for unlimited
+	private int maxBulletCount = maxBulletCountBase; // -1 for unlimited
 	private int headAmmoCount = 1;
 
 	private bool facingRight = true;
