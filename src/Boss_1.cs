@@ -343,7 +343,7 @@ public class Boss_1 : MonoBehaviour, IDamageable, IMovable
 		float j = 0;
 		bossActive = false;
 		bossHead.GetComponent<Animator>().enabled = false;
-		var tempHead = bossHead.GetComponent<Rigidbody>();
+		var headBody = bossHead.GetComponent<Rigidbody>();
 		// Removing the die leaves only the head for the rest of the sequence.
 		Destroy(segments[segments.Count - 1]);
 		segments.RemoveAt(segments.Count - 1);
@@ -353,7 +353,7 @@ public class Boss_1 : MonoBehaviour, IDamageable, IMovable
 
 		while (currentTime < spinningTime)
 		{
-			tempHead.transform.Rotate(0, 0, j++);
+			headBody.transform.Rotate(0, 0, j++);
 
 			currentTime += Time.deltaTime;
 			yield return new WaitForEndOfFrame();

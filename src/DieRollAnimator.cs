@@ -56,14 +56,14 @@ public class DieRollAnimator : MonoBehaviour
     {
         float currentTime = 0f;
 
-        int random = UnityEngine.Random.Range(0, sprites.Length);
+        int result = UnityEngine.Random.Range(0, sprites.Length);
         // Never repeats the previous face. This needs at least two sprites; with one, Range always
         // returns 0 and this loop never exits.
-        while (random == lastResult)
+        while (result == lastResult)
         {
-            random = UnityEngine.Random.Range(0, sprites.Length);
+            result = UnityEngine.Random.Range(0, sprites.Length);
         }
-        lastResult = random;
+        lastResult = result;
         animator.enabled = true;
         animator.Play("Roll");
         audioSource.Event = spinEvent;
@@ -83,18 +83,18 @@ public class DieRollAnimator : MonoBehaviour
         // valid index into sprites.
         if (specificOutcome < 0)
         {
-            renderer.sprite = sprites[random];
+            renderer.sprite = sprites[result];
         }
         else
         {
-            random = specificOutcome;
-            lastResult = random;
-            renderer.sprite = sprites[random];
+            result = specificOutcome;
+            lastResult = result;
+            renderer.sprite = sprites[result];
         }
 
-        currentSide = random;
+        currentSide = result;
         // Invoked directly, so a handler must be subscribed before the roll ends or this throws.
-        onFinishRoll(random);
+        onFinishRoll(result);
     }
 
     /// <summary>

@@ -168,11 +168,11 @@ public class Enemy_Ranged : MonoBehaviour, IEnemy {
 			case 1:
 				RuntimeManager.PlayOneShot(shootEvent, transform.position);
 
-				Vector3 vector = player.transform.position - transform.position;
+				Vector3 toPlayer = player.transform.position - transform.position;
 
 				Projectile projectile = Instantiate(bullet, transform.position + shootOffset, Quaternion.identity).GetComponent<Projectile>();
 				// The shooter's velocity is passed along with the aim direction toward the player.
-				projectile.InitProjectile(1, DamageSource.hostile, vector.normalized, rigidbody.velocity, null, vector);
+				projectile.InitProjectile(1, DamageSource.hostile, toPlayer.normalized, rigidbody.velocity, null, toPlayer);
 				break;
 
 			case 2:

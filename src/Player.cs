@@ -729,14 +729,14 @@ public partial class Player : MonoBehaviour, IDamageable
 			Plane plane = new Plane(Vector3.forward, transform.position);
 
 			float intersection;
-			Vector3 gamepadDir = Vector3.zero;
+			Vector3 aimDir = Vector3.zero;
 			if (Gamepad.current != null)
 			{
 				// Stick aim is smoothed toward the raw value; the extend multiplier ramps in over
 				// about 1/3 s and out over 1/5 s, scaling reach up to 4 units.
-				gamepadDir = Vector2.Lerp(oldDir,Gamepad.current.rightStick.ReadValue(),controllerAimLerpSpeed * Time.deltaTime);
-				oldDir = gamepadDir;
-				if(gamepadDir.magnitude > 0.1)
+				aimDir = Vector2.Lerp(oldDir,Gamepad.current.rightStick.ReadValue(),controllerAimLerpSpeed * Time.deltaTime);
+				oldDir = aimDir;
+				if(aimDir.magnitude > 0.1)
 				{
 					gamepadExtendMultiplier = Mathf.Clamp01(gamepadExtendMultiplier + Time.deltaTime * 3);
 				}
@@ -746,16 +746,16 @@ public partial class Player : MonoBehaviour, IDamageable
 				}
 				// Below 0.05 the last real aim is reused, so a released stick keeps its direction
 				// while the multiplier shrinks it.
-				if (gamepadDir.magnitude > 0.05f)
+				if (aimDir.magnitude > 0.05f)
 				{
-					lastLookDir = gamepadDir;
+					lastLookDir = aimDir;
 				}
 				else
 				{
-					gamepadDir = lastLookDir;
+					aimDir = lastLookDir;
 				}
-				gamepadDir *= 4 * gamepadExtendMultiplier;
-				return gamepadDir;
+				aimDir *= 4 * gamepadExtendMultiplier;
+				return aimDir;
 			}
 			else
 			{
@@ -763,12 +763,12 @@ public partial class Player : MonoBehaviour, IDamageable
 				// measured from the head when it is attached.
 				if (plane.Raycast(ray, out intersection))
 				{
-					gamepadDir = ray.GetPoint(intersection) - transform.position;
+					aimDir = ray.GetPoint(intersection) - transform.position;
 					if (currentHead.Attached)
 					{
-						gamepadDir = ray.GetPoint(intersection) - currentHead.transform.position;
+						aimDir = ray.GetPoint(intersection) - currentHead.transform.position;
 					}
-					return gamepadDir;
+					return aimDir;
 				}
 			}
 			return Vector3.zero;

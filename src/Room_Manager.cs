@@ -530,9 +530,9 @@ public class Room_Manager : MonoBehaviour
 
                     // At most 50 placement attempts; each overlap swaps in a fresh prefab and
                     // offset.
-                    int junk = 50;
+                    int attemptsLeft = 50;
 
-                    while (junk-- > 0)
+                    while (attemptsLeft-- > 0)
                     {
                         spawnedroom.transform.position = roomLocation;
 
@@ -569,10 +569,10 @@ public class Room_Manager : MonoBehaviour
                             // Ray starts 2 units outside our door and aims 1 unit outside the
                             // other door; a hit means the tunnel path is blocked, so the attempt
                             // repeats at the same spot.
-                            Vector2 dir = doors[i].transform.position + DirectionToVector(doors[i].doorDirection) * 2;
+                            Vector2 rayOrigin = doors[i].transform.position + DirectionToVector(doors[i].doorDirection) * 2;
 
                             Vector2 toAttachDir = doorToAttachTo.transform.position + DirectionToVector(doorToAttachTo.doorDirection) - (doors[i].transform.position + DirectionToVector(doors[i].doorDirection) * 2);
-                            if (Physics.Raycast(dir, toAttachDir, toAttachDir.magnitude, layerMask, QueryTriggerInteraction.Ignore))
+                            if (Physics.Raycast(rayOrigin, toAttachDir, toAttachDir.magnitude, layerMask, QueryTriggerInteraction.Ignore))
                             {
                                 continue;
                             }
