@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>Moving, shooting, the head die, enemies, damage and death (jobs 2, 3, 4, 5, 7 and 8).</summary>
+/// <summary>Moving, shooting, the head die, enemies, damage and death.</summary>
 public class CombatTests : IDisposable
 {
 	Play.Log log;

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 9 to 12 in LevelTest: items, the pause menu, the inventory and the map.</summary>
+/// <summary>Items, the pause menu, the inventory and the map in LevelTest.</summary>
 public class ItemMenuTests
 {
 	// Once the level is built, a touch of input wakes the hero (0.5 s).

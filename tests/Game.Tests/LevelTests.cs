@@ -6,7 +6,7 @@ using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Level generation, rooms, portals and the speedrun timer in LevelTest (jobs 1, 6, 13 and 14).</summary>
+/// <summary>Level generation, rooms, portals and the speedrun timer in LevelTest.</summary>
 public class LevelTests
 {
 	/// <summary>LevelTest run until the generator has built the level (the timer starts then); a depth above 0 replaces maxRoomDepth.</summary>

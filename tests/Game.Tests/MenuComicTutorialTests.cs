@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 16 (main menu), 17 (intro comic) and 18 (tutorial), run through the host's Menu, Comic and Tutorial scenes.</summary>
+/// <summary>The main menu, the intro comic and the tutorial, run through the host's Menu, Comic and Tutorial scenes.</summary>
 public class MenuComicTutorialTests
 {
 	[Fact]

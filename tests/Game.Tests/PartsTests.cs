@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Tilemaps;
 using Xunit;
 
-/// <summary>Tiles, sprites and small behaviours (jobs 19 and 20), where LevelTest places them.</summary>
+/// <summary>Tiles, sprites and small behaviours, where LevelTest places them.</summary>
 public class PartsTests
 {
 	/// <summary>Runs frames until the level (seed 39, which places an Arena) is built and the hero freed (a touch of input then wakes him).</summary>
