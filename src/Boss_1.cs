@@ -397,7 +397,7 @@ public class Boss_1 : MonoBehaviour, IDamageable, IMovable
 		SpeedRunTimer _timer = GameObject.FindObjectOfType<SpeedRunTimer>();
 		// Turns the speedrun timer on if it isn't already running.
 		if (!_timer.active)
-		    _timer.Enable();
+		    _timer.ToggleVisible();
 
 		Manager.FadeHandler.FadeOut();
 		yield return new WaitForSeconds(1);

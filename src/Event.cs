@@ -11,7 +11,7 @@ public class Event : MonoBehaviour
         nextTooltip.SetActive(false);
     }
 
-    public void Fixer() {
+    public void StartEvent() {
         StartCoroutine(RunEvent());
     }
 

@@ -12,7 +12,7 @@ public class Room_Door : MonoBehaviour
 	public Direction doorDirection;
 
 
-	GameObject WonderWall;
+	GameObject wallTilePrefab;
 
 	[HideInInspector] public Room_Manager roomManager;
 	private Room_DoorTrigger doorTrigger;
@@ -137,9 +137,9 @@ public class Room_Door : MonoBehaviour
 		{
 			doorDisabled = true;
 
-			if (!WonderWall)
+			if (!wallTilePrefab)
 			{
-				WonderWall = Resources.Load<GameObject>("Tiles/" + doorDirection + "Wall");
+				wallTilePrefab = Resources.Load<GameObject>("Tiles/" + doorDirection + "Wall");
 			}
 
 			if (GetComponent<SpriteRenderer>())
@@ -165,8 +165,8 @@ public class Room_Door : MonoBehaviour
 				case Direction.Up:
 					// Up walls are parented to the door; the other directions parent to the door's
 					// parent.
-					GameObject wallTile0 = Instantiate(WonderWall, transform.position + vectorOffset * 0.5f, WonderWall.transform.rotation);
-					GameObject wallTile1 = Instantiate(WonderWall, transform.position + vectorOffset * -0.5f, WonderWall.transform.rotation);
+					GameObject wallTile0 = Instantiate(wallTilePrefab, transform.position + vectorOffset * 0.5f, wallTilePrefab.transform.rotation);
+					GameObject wallTile1 = Instantiate(wallTilePrefab, transform.position + vectorOffset * -0.5f, wallTilePrefab.transform.rotation);
 					wallTile0.transform.parent = transform;
 					wallTile1.transform.parent = transform;
 					wallTile0.transform.localPosition = new Vector3(wallTile0.transform.localPosition.x, -0.725f, wallTile0.transform.localPosition.z);
@@ -177,30 +177,30 @@ public class Room_Door : MonoBehaviour
 					// Halving and negating dir pulls the wall tiles half a step back toward the
 					// room.
 					dir *= -0.5f;
-					Instantiate(WonderWall, transform.position + vectorOffset * 1.5f + dir * 2.5f, WonderWall.transform.rotation).transform.parent = transform.parent;
-					Instantiate(WonderWall, transform.position + vectorOffset * 0.5f + dir * 2.5f, WonderWall.transform.rotation).transform.parent = transform.parent;
-					Instantiate(WonderWall, transform.position + vectorOffset * -0.5f + dir * 2.5f, WonderWall.transform.rotation).transform.parent = transform.parent;
-					Instantiate(WonderWall, transform.position + vectorOffset * -1.5f + dir * 2.5f, WonderWall.transform.rotation).transform.parent = transform.parent;
+					Instantiate(wallTilePrefab, transform.position + vectorOffset * 1.5f + dir * 2.5f, wallTilePrefab.transform.rotation).transform.parent = transform.parent;
+					Instantiate(wallTilePrefab, transform.position + vectorOffset * 0.5f + dir * 2.5f, wallTilePrefab.transform.rotation).transform.parent = transform.parent;
+					Instantiate(wallTilePrefab, transform.position + vectorOffset * -0.5f + dir * 2.5f, wallTilePrefab.transform.rotation).transform.parent = transform.parent;
+					Instantiate(wallTilePrefab, transform.position + vectorOffset * -1.5f + dir * 2.5f, wallTilePrefab.transform.rotation).transform.parent = transform.parent;
 					break;
 
 				case Direction.Left:
 					dir *= -0.5f;
 					vectorOffset = Vector3.up * 1.5f;
-					Instantiate(WonderWall, transform.position - vectorOffset + dir, WonderWall.transform.rotation).transform.parent = transform.parent;
-					Instantiate(WonderWall, transform.position + dir, WonderWall.transform.rotation).transform.parent = transform.parent;
-					Instantiate(WonderWall, transform.position + vectorOffset + dir, WonderWall.transform.rotation).transform.parent = transform.parent;
-					Instantiate(WonderWall, transform.position + vectorOffset * 2 + dir, WonderWall.transform.rotation).transform.parent = transform.parent;
-					Instantiate(WonderWall, transform.position + vectorOffset * 3 + dir, WonderWall.transform.rotation).transform.parent = transform.parent;
+					Instantiate(wallTilePrefab, transform.position - vectorOffset + dir, wallTilePrefab.transform.rotation).transform.parent = transform.parent;
+					Instantiate(wallTilePrefab, transform.position + dir, wallTilePrefab.transform.rotation).transform.parent = transform.parent;
+					Instantiate(wallTilePrefab, transform.position + vectorOffset + dir, wallTilePrefab.transform.rotation).transform.parent = transform.parent;
+					Instantiate(wallTilePrefab, transform.position + vectorOffset * 2 + dir, wallTilePrefab.transform.rotation).transform.parent = transform.parent;
+					Instantiate(wallTilePrefab, transform.position + vectorOffset * 3 + dir, wallTilePrefab.transform.rotation).transform.parent = transform.parent;
 					break;
 
 				case Direction.Right:
 					dir *= -0.5f;
 					vectorOffset = Vector3.up * 1.5f;
-					Instantiate(WonderWall, transform.position - vectorOffset + dir, WonderWall.transform.rotation).transform.parent = transform.parent;
-					Instantiate(WonderWall, transform.position + dir, WonderWall.transform.rotation).transform.parent = transform.parent;
-					Instantiate(WonderWall, transform.position + vectorOffset + dir, WonderWall.transform.rotation).transform.parent = transform.parent;
-					Instantiate(WonderWall, transform.position + vectorOffset * 2 + dir, WonderWall.transform.rotation).transform.parent = transform.parent;
-					Instantiate(WonderWall, transform.position + vectorOffset * 3 + dir, WonderWall.transform.rotation).transform.parent = transform.parent;
+					Instantiate(wallTilePrefab, transform.position - vectorOffset + dir, wallTilePrefab.transform.rotation).transform.parent = transform.parent;
+					Instantiate(wallTilePrefab, transform.position + dir, wallTilePrefab.transform.rotation).transform.parent = transform.parent;
+					Instantiate(wallTilePrefab, transform.position + vectorOffset + dir, wallTilePrefab.transform.rotation).transform.parent = transform.parent;
+					Instantiate(wallTilePrefab, transform.position + vectorOffset * 2 + dir, wallTilePrefab.transform.rotation).transform.parent = transform.parent;
+					Instantiate(wallTilePrefab, transform.position + vectorOffset * 3 + dir, wallTilePrefab.transform.rotation).transform.parent = transform.parent;
 					break;
 			}
 		}

@@ -17,15 +17,15 @@ public class SpeedRunTimer : MonoBehaviour
 
         // Toggling twice leaves active at its Inspector value and sets the text colour to match
         // it.
-        Enable();
-        Enable();
+        ToggleVisible();
+        ToggleVisible();
     }
 
     // Update is called once per frame
     void Update()
     {
         if (Input.GetKeyDown(KeyCode.F11))
-            Enable();
+            ToggleVisible();
 
         // running is set elsewhere; until then the text is not updated.
         if (running)
@@ -45,7 +45,7 @@ public class SpeedRunTimer : MonoBehaviour
     /// Hides the text by making it clear rather than disabling it, so Update still catches F11 and
     /// keeps counting.
     /// </summary>
-    public void Enable()
+    public void ToggleVisible()
     {
         if (active)
         {

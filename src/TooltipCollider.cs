@@ -63,7 +63,7 @@ public class TooltipCollider : MonoBehaviour
         {
             nextTooltip.SetActive(true);
             if(nextTooltip.GetComponent<Event>() != null)
-                nextTooltip.GetComponent<Event>().Fixer();
+                nextTooltip.GetComponent<Event>().StartEvent();
         }
         // The step removes itself so it cannot show or fire again.
         Destroy(gameObject);
